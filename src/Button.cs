@@ -1,0 +1,124 @@
+using UnityEngine;
+
+public class Button : ProcedurallyAnimatedButton
+{
+	public enum State
+	{
+		Normal,
+		Pressed,
+		Nonactive
+	}
+
+	private State state;
+
+	private Material progressMaterial;
+
+	private float progress;
+
+	public GameObject NormalButton;
+
+	public GameObject PressedButton;
+
+	public GameObject NonactiveButton;
+
+	public GameObject ProgresBar;
+
+	public bool UseStandardSound = true;
+
+	public void Awake()
+	{
+		if (ProgresBar != null)
+		{
+			
+			progressMaterial	=	ProgresBar.GetComponent<Renderer>().material;
+		}
+		SetState(state, true);
+	}
+
+	public override void ProcessEvent(MenuEvent e)
+	{
+		if (!IsPressed && UseStandardSound)
+		{
+			SoundManager.Instance.PlaySfx("sfx_button");
+		}
+		base.ProcessEvent(e);
+	}
+
+	public override void OnSpecialEvent(int value)
+	{
+		base.OnSpecialEvent(value);
+		if (value == 0)
+		{
+			SetState(State.Pressed, true);
+		}
+		else if (value == 1)
+		{
+			SetState(State.Normal, true);
+		}
+	}
+
+	public void SetState(State state, bool immediately = true)
+	{
+		float fullTime = 0f;
+		if (!immediately && this.state == State.Nonactive && state == State.Normal)
+		{
+			fullTime = 0.5f;
+		}
+		this.state = state;
+		ResponseForEvents = (state != State.Nonactive);
+		if (NormalButton != null)
+		{
+			AnimateVisibility(NormalButton, state == State.Normal || (state == State.Pressed && PressedButton == null) || (state == State.Nonactive && NonactiveButton == null), fullTime);
+		}
+		if (PressedButton != null)
+		{
+			AnimateVisibility(PressedButton, state == State.Pressed, fullTime);
+		}
+		if (NonactiveButton != null)
+		{
+			AnimateVisibility(NonactiveButton, state == State.Nonactive, fullTime);
+		}
+	}
+
+	public void SetProgress(float progress)
+	{
+		this.progress = progress;
+		progressMaterial.SetFloat("_MaxAngle", 6.2831855f * progress - 3.1415927f);
+		ProgresBar.SetActive(progress > 0f);
+	}
+
+	public float GetProgress()
+	{
+		return progress;
+	}
+
+	private void AnimateVisibility(GameObject button, bool visible, float fullTime)
+	{
+		SpriteRenderer renderer	=	button.GetComponent<SpriteRenderer>();
+		Color color = ((!visible) ? ColorHelper.WhiteTransparent : Color.white);
+		if (renderer == null)
+		{
+
+			button.SetActive(visible);
+			return;
+		}
+		if (fullTime <= 0f)
+		{
+			renderer.color = color;
+			button.SetActive(visible);
+		}
+		button.SetActive(true);
+		float num = ((!visible) ? 0f : 1f);
+		float a = renderer.color.a;
+		float fullTime2 = fullTime * Mathf.Abs(num - a);
+		TransformManagerHelper.AnimateFloat(a, num, fullTime2,
+		                                    new ActionDelegate<float>(delegate(float t)
+                                      {
+			renderer.color = new Color(1f, 1f, 1f, t);
+		}),
+		                                    delegate
+                                      {
+			button.SetActive(visible);
+		});
+	}
+}

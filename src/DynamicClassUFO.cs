@@ -1,0 +1,431 @@
+using System;
+using UnityEngine;
+
+public class BfSoloMenuHelper
+{
+	public BfSoloMenuHelper()
+	{
+	}
+	
+	public static void AnimateChangeMenu(ActionDelegate onInFinished, ActionDelegate onFinished)
+	{
+		TransformManagerHelper.AnimateFloat(53f, 45f, 0.3f, 
+			new ST.UnitFunction(delegate(float t) {
+			return t * t;
+		}),
+			new ActionDelegate<float>(delegate(float t) {
+			GameMenu.Instance.GameCamera.fieldOfView = t;
+		}),
+			() => {
+			if (onInFinished != null)
+				onInFinished();
+			
+			TransformManagerHelper.AnimateFloat(45f, 53f, 0.6f, 
+		new ST.UnitFunction(delegate(float t) {
+				return - t * t + 2f * t;
+			}),
+				new ActionDelegate<float>(delegate(float t) {
+				GameMenu.Instance.GameCamera.fieldOfView = t;
+			}),
+				delegate() {
+
+				if (onFinished != null)
+					onFinished();
+				});
+		});
+	}
+	
+
+	
+    public static void InitBestScoreText(tk2dTextMesh bestScoreText, GameObject bestScoreIcon)
+    {
+        bestScoreText.text = TextHelper.ValueTo3GroupedString(UserInterface.Instance.TopScore);
+        bestScoreText.Commit();
+        float num = Mathf.Lerp(PositionHelper.GetPosition(bestScoreIcon, PositionHelper.Left).x, PositionHelper.GetPosition(bestScoreText.gameObject, PositionHelper.Right).x, 0.5f);
+        float num2 = PositionHelper.GetPosition(MainMenuManager.Instance.MenuCamera, PositionHelper.Center).x;
+        Vector3 d= (num2 - num) * Vector3.right;
+        bestScoreText.transform.position += d;
+        bestScoreIcon.transform.position += d;
+    }
+    
+    public static void ProcessSwipeWithButtons(DynamicTable table, Button topArrow, Button bottomArrow, MenuElement element, MenuEvent evt)
+    {
+        if (element != null && evt.Type == MenuEventType.Special && evt.SpecialValue == 4)
+        {
+            float num = 3f;
+            if (element.gameObject.activeSelf)
+            {
+                if (element == topArrow)
+                {
+                    table.Position -= new Vector2(0f, num * Time.deltaTime);
+                }
+                else if (element == bottomArrow)
+                {
+                    table.Position += new Vector2(0f, num * Time.deltaTime);
+                }
+            }
+        }
+        bool activeSelf = topArrow.gameObject.activeSelf;
+        bool activeSelf2 = bottomArrow.gameObject.activeSelf;
+        bool flag = table.Position.y > 0f;
+        bool flag2 = table.Position.y < table.MaxPosition.y;
+        topArrow.gameObject.SetActive(flag);
+        bottomArrow.gameObject.SetActive(flag2);
+        if (!activeSelf && flag || !activeSelf2 && flag2)
+        {
+            table.MenuManager.RetrieveElements();
+        }
+    }
+    
+    public static void AnimateHideMenu(BfSoloMenu menu, ActionDelegate onFinish)
+    {
+		Loading.Instance.Show(lockObject, 0, null);
+        Lock @lock = new Lock();
+        @lock.Block(menu);
+        @lock.Block(menu.gameObject);
+        menu.NotifyHideAnimationStarted();
+        menu.AnimateHide(delegate
+        {
+            @lock.Release(menu);
+        });
+        float time = 0.5f;
+        TransformManager.Instance.StartGroup();
+        Vector3[] floatingPosition = new Vector3[menu.FloatingObjects.Length];
+        for (int i = 0; i < menu.FloatingObjects.Length; i++)
+        {
+            if (!(menu.FloatingObjects[i] == null))
+            {
+                GameObject gameObject = menu.FloatingObjects[i];
+                floatingPosition[i] = gameObject.transform.localPosition;
+                Vector3 localPosition = gameObject.transform.localPosition;
+                Vector3 position = menu.transform.position;
+                float num = 2f;
+                float x = PositionHelper.GetSize(gameObject).x;
+                float x2 = PositionHelper.GetSize(MainMenuManager.Instance.MenuCamera).x;
+                if (x > 0.35f * x2)
+                {
+                    num = 6f;
+                }
+                Vector3 vector = Vector3.zero;
+                if (localPosition.x > position.x)
+                {
+                    vector = num * Vector3.right;
+                }
+                else
+                {
+                    vector = num * Vector3.left;
+                }
+                BezierIntepolation2D bezier = new BezierIntepolation2D(new Vector2(0f, 0f), new Vector2(0.2f, -0.1f), new Vector2(0.5f, 0.5f), new Vector2(1f, 1f));
+                ST.LinearPositionTransformParam param = new ST.LinearPositionTransformParam(floatingPosition[i] + vector, 0.3f * time, true, delegate(float t)
+                {
+                    return bezier.GetValue(t).y;
+                });
+                TransformManager.Instance.AddTransform(gameObject, new ITransform[]	{	param	});
+            }
+        }
+        ST.SpringScaleTransform paramTransform = new ST.SpringScaleTransform(Vector3.zero, 0.7f * time, 1.2f * Vector3.one, 0.3f, false);
+        TransformManager.Instance.AddTransform(menu.FramePart, new ITransform[]	{	paramTransform	});
+        TransformManager.Instance.FinishGroup(delegate
+        {
+            menu.FramePart.transform.localScale = Vector3.one;
+            for (int j = 0; j < menu.FloatingObjects.Length; j++)
+            {
+                if (!(menu.FloatingObjects[j] == null))
+                {
+                    menu.FloatingObjects[j].transform.localPosition = floatingPosition[j];
+                }
+            }
+            @lock.Release(menu.gameObject);
+        });
+        @lock.SetOnUnlock(true, delegate
+        {
+            menu.NotifyHideAnimationFinished();
+			Loading.Instance.Hide(lockObject);
+            if (onFinish != null)
+            {
+                onFinish();
+            }
+        });
+    }
+
+	public static void AnimateShowMenu(BfSoloMenu menu, ActionDelegate onFinish)
+    {
+		Loading.Instance.Show(lockObject, 0, null);
+        Lock @lock = new Lock();
+        @lock.Block(menu);
+        @lock.Block(menu.gameObject);
+        menu.NotifyShowAnimationStarted();
+        menu.AnimateShow(delegate
+        {
+            @lock.Release(menu);
+        });
+        float time = 0.9f;
+        TransformManager.Instance.StartGroup();
+        for (int i = 0; i < menu.FloatingObjects.Length; i++)
+        {
+            if (!(menu.FloatingObjects[i] == null))
+            {
+                GameObject gameObject = menu.FloatingObjects[i];
+                Vector3 localPosition = gameObject.transform.localPosition;
+                Vector3 localPosition2 = gameObject.transform.localPosition;
+                Vector3 position = menu.transform.position;
+                float num = 1.5f;
+                Vector3 vector = Vector3.zero;
+                if (localPosition2.x > position.x)
+                {
+                    vector = num * Vector3.right;
+                }
+                else
+                {
+                    vector = num * Vector3.left;
+                }
+                gameObject.transform.position += vector;
+                BezierIntepolation2D bezier = new BezierIntepolation2D(new Vector2(0f, 0f), new Vector2(0.5f, 5f), new Vector2(0.9f, 1.05f), new Vector2(1f, 1f));
+                ST.LinearPositionTransformParam param = new ST.LinearPositionTransformParam(localPosition, 0.3f * time, true, delegate(float t)
+                {
+                    return bezier.GetValue(t).y;
+                });
+                TransformManager.Instance.AddTransform(gameObject, new ITransform[]	{	param	});
+            }
+        }
+        for (int j = 0; j < menu.FrameObjects.Length; j++)
+        {
+            if (!(menu.FrameObjects[j] == null))
+            {
+                Vector3 initScale = menu.FrameObjects[j].transform.localScale;
+                GameObject obj = menu.FrameObjects[j];
+                float y = menu.FrameObjects[j].transform.position.y;
+                float y2 = menu.transform.position.y;
+                float num2 = y - y2;
+                float num3 = -0.02f * num2;
+                ST.Wait param2 = new ST.Wait(0.07f + num3);
+                BezierIntepolation2D bezier = new BezierIntepolation2D(new Vector2(0f, 1f), new Vector2(0.3f, 1.3f), new Vector2(0.6f, 1.3f), new Vector2(1f, 1f));
+                ITransform param3 = TransformManagerHelper.CreateAnimateFloat(0f, 1f, 0.3f * time, delegate(float t)
+                {
+                    obj.transform.localScale = bezier.GetValue(t).y * initScale;
+                });
+                TransformManager.Instance.AddTransform(menu.FrameObjects[j], new ITransform[]	{	param2, param3	});
+            }
+        }
+        menu.FramePart.transform.localScale = Vector3.zero;
+        ST.SpringScaleTransform paramTransform = new ST.SpringScaleTransform(Vector3.one, 0.33f * time, 1.05f * Vector3.one, 0.9f, false);
+        TransformManager.Instance.AddTransform(menu.FramePart, new ITransform[]	{	paramTransform	});
+        TransformManager.Instance.FinishGroup(delegate
+        {
+            @lock.Release(menu.gameObject);
+        });
+        @lock.SetOnUnlock(true, delegate
+        {
+            menu.NotifyShowAnimationFinished();
+			Loading.Instance.Hide(lockObject);
+            if (onFinish != null)
+            {
+                onFinish();
+            }
+        });
+    }
+    
+    public static void ChangeMenuWithStandardAnimation(string targetMenu, ActionDelegate onFinish = null, ActionDelegate afterHide = null)
+    {
+        ActionDelegate action = delegate()
+        {
+            if (afterHide != null)
+            {
+                afterHide();
+            }
+            BfSoloMenu bfSoloMenu = null;
+            if (MainMenuManager.Instance.Menus.ContainsKey(targetMenu))
+            {
+                bfSoloMenu = (MainMenuManager.Instance.Menus[targetMenu].EventCallback as BfSoloMenu);
+            }
+            MainMenuManager.Instance.SetActiveMenu(targetMenu);
+            if (bfSoloMenu == null)
+            {
+                if (onFinish != null)
+                {
+                    onFinish();
+                }
+            }
+            else
+            {
+                BfSoloMenuHelper.AnimateShowMenu(bfSoloMenu, onFinish);
+            }
+        };
+        BfSoloMenu topMenu = MainMenuManager.Instance.TopMenu.EventCallback as BfSoloMenu;
+        if (topMenu == null)
+        {
+            action();
+        }
+        else
+        {
+            BfSoloMenuHelper.AnimateHideMenu(topMenu, action);
+        }
+    }
+
+	public static void NotifyRemoteDataChanged()
+	{
+		for (int i = 0; i < MainMenuManager.Instance.ActiveMenusCount; i++)
+		{
+			BfSoloMenu bfSoloMenu = MainMenuManager.Instance.GetMenuFromActiveMenusList(i).EventCallback as BfSoloMenu;
+			if (bfSoloMenu != null)
+			{
+				bfSoloMenu.OnRemoteDataChanged();
+			}
+		}
+	}
+
+	public static void Jump(ProcedurallyAnimatedButton button, float maxSize, float shakePower, float angle, ActionDelegate onFinish = null)
+	{
+        button.ResponseForEvents = false;
+        TransformManager.Instance.StartGroup();
+        Vector3 initScale = button.transform.localScale;
+        BezierIntepolation2D scaleBezier = new BezierIntepolation2D(new Vector2(0f, 1f), new Vector2(0.3f, maxSize), new Vector2(0.6f, maxSize), new Vector2(1f, 1f));
+        TransformManagerHelper.AnimateFloat(0f, 1f, 0.26f, delegate(float t)
+        {
+            button.transform.localScale = scaleBezier.GetValue(t).y * initScale;
+        }, null);
+        float num = UnityEngine.Random.Range(0.5f * angle, angle);
+        if (UnityEngine.Random.value > 0.5f)
+        {
+            num *= -1f;
+        }
+        BezierIntepolation2D rotationBezier = new BezierIntepolation2D(new Vector2(0f, 0f), new Vector2(0.3f, num), new Vector2(0.6f, num), new Vector2(1f, 0f));
+        TransformManagerHelper.AnimateFloat(0f, 1f, 0.26f, delegate(float t)
+        {
+            button.transform.localRotation = Quaternion.Euler(0f, 0f, rotationBezier.GetValue(t).y);
+        }, null);
+        ST.ShakeTransform param = new ST.ShakeTransform(shakePower, 0.26f, new Vector3[]
+        {
+            Vector3.right,
+            Vector3.up
+        });
+		TransformManager.Instance.AddTransform(button.gameObject, new ITransform[]	{	param	});
+        TransformManager.Instance.FinishGroup(delegate
+        {
+            button.ResponseForEvents = true;
+            if (onFinish != null)
+            {	
+                onFinish();
+            }
+        });
+	}
+
+	public static void ShowSocialUI()
+	{
+		if (Social.localUser.authenticated)
+		{
+			SocialMenu.Show();
+		}
+		else
+		{
+			Social.localUser.Authenticate(delegate(bool success) {
+				if (success)
+				{
+					SocialMenu.Show();
+				}
+			});
+		}
+	}
+
+	public static void ShowAchievementUI()
+	{
+		if (BfSoloSocial.IsAuthenticated())
+		{
+			BfSoloSocial.ShowAchievements();
+		}
+		else
+		{
+			BfSoloSocial.Authenticate(delegate(bool success) {
+				if (success)
+				{
+					BfSoloSocial.ShowAchievements();
+				}
+			});
+		}
+	}
+
+	public static void ShowLeaderboardUI()
+	{
+		if (BfSoloSocial.IsAuthenticated())
+		{
+			Social.ShowLeaderboardUI();
+		}
+		else
+		{
+			BfSoloSocial.Authenticate(delegate(bool success) {
+				if (success)
+				{
+					Social.ShowLeaderboardUI();
+				}
+			});
+		}
+	}
+
+	public static string GetSocialID()
+	{
+		return GooglePlayGames.PlayGamesPlatform.Instance.GetUserId();
+	}
+
+	private static object lockObject = new object();
+	static private bool isDuringCachingVideoAds = false;
+	static ActionDelegate<bool> onVideoAddCached = null;
+	public static void CacheVideoAds(string placement, ActionDelegate<bool> onCached=null)
+	{
+		if (onCached != null)
+		{
+			if (onVideoAddCached == null)
+				onVideoAddCached = onCached;
+			else
+				onVideoAddCached += onCached;
+		}
+		if (isDuringCachingVideoAds)
+			return;
+		isDuringCachingVideoAds = true;
+		FyberAdsPlugin.Instance.RequestVideoAd(placement, delegate(bool success) {
+			isDuringCachingVideoAds = false;
+			var temp = onVideoAddCached;
+			onVideoAddCached = null;
+			if (temp != null)
+				temp(success);
+		});
+	}
+
+	public static void MoveToMainMenu()
+	{
+        if (!DailyRewardMenu.TryShow(null))
+        {
+            BfSoloMenuHelper.ChangeMenuWithStandardAnimation("MainMenu", null, null);
+        }
+	}
+}
+
+public static class BfSoloSocial
+{
+	public static void Authenticate(System.Action<bool> onAuthenticate)
+	{
+		Social.localUser.Authenticate(onAuthenticate);
+	}
+
+	public static bool IsAuthenticated()
+	{
+		return Social.localUser.authenticated;
+	}
+
+	public static void ShowAchievements()
+	{
+		Social.ShowAchievementsUI();
+	}
+
+	public static void ReportProgress(int value, string id)
+	{
+		Social.ReportProgress(id, (double)value, null);
+	}
+
+	static System.Action<bool> onAuthenticate = null;
+	static private void OnAuthentication(string status)
+	{
+		KTGameCenter.SharedCenter().GCUserAuthenticated -= OnAuthentication;
+		if (onAuthenticate != null)
+			onAuthenticate(KTGameCenter.SharedCenter().IsGameCenterAuthenticated());
+	}
+}

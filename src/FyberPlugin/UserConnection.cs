@@ -1,0 +1,11 @@
+namespace FyberPlugin
+{
+    /// <summary>
+    /// wifi is 0 and the default.
+    /// </summary>
+    public enum UserConnection
+    {
+        wifi,
+        three_g
+    }
+}

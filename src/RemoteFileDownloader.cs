@@ -1,0 +1,3 @@
+public abstract class RemoteFileDownloader {
+	public abstract RemoteFileDownloadAction CreateDownloadAction(RemoteFileDefinition fileDefinition);
+}

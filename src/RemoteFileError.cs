@@ -1,0 +1,9 @@
+public enum RemoteFileError
+{
+	/// <summary>
+	/// NoError is 0 and the default.
+	/// </summary>
+	NoError,
+	NoDiskSpace,
+	IllegalOperation
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// A single flag carries the result.
+/// </summary>
+public delegate void SuccessedDelegate(bool successed);

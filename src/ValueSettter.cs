@@ -1,0 +1,4 @@
+/// <summary>
+/// Receives the new value.
+/// </summary>
+public delegate void ValueSettter<T>(T value);

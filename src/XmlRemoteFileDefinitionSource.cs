@@ -1,0 +1,96 @@
+using System.Collections.Generic;
+using LitJson;
+using System.Linq;
+using FyberPlugin;
+
+/// <summary>
+/// Builds file definitions from an XML list and fills in each BundledVersion according to the
+/// chosen recognition mode.
+/// </summary>
+public class XmlRemoteFileDefinitionSource: RemoteFileDefinitionSource {
+ 	
+	// -- SOURCE DEFINITION --
+	public enum BundledVersionRecognision {
+		ConstantValue,
+		ReadFromSeparateXml,
+		SameAsRemoteVersion
+	}
+
+	private string definitionSource;
+	private string bundledSource;
+	
+	// -- RECOGNISION --
+	private int bundledVersion;
+	private BundledVersionRecognision bundled;
+	
+	/// <summary>
+	/// Bundled versions come from a second XML keyed by file name; files missing from it keep their
+	/// BundledVersion untouched.
+	/// </summary>
+	public XmlRemoteFileDefinitionSource(string definitionSource, string bundledSource) {
+		this.definitionSource = definitionSource;
+		this.bundledSource = bundledSource;
+		
+		// Placeholder only; in ReadFromSeparateXml mode this field is never read.
+		bundledVersion = -2;
+		bundled = BundledVersionRecognision.ReadFromSeparateXml;
+	}
+		
+	public XmlRemoteFileDefinitionSource(string definitionSource, int bundledVersion) {
+		this.definitionSource = definitionSource;
+		this.bundledSource = null;
+		
+		this.bundledVersion = bundledVersion;
+		bundled = BundledVersionRecognision.ConstantValue;
+	}
+	
+	/// <summary>
+	/// Every file is treated as bundled at exactly its remote version, so LocalVersion matches
+	/// RemoteVersion unless a download overrides it.
+	/// </summary>
+	public XmlRemoteFileDefinitionSource(string definitionSource) {
+		this.definitionSource = definitionSource;
+		this.bundledSource = null;
+		
+		bundled = BundledVersionRecognision.SameAsRemoteVersion;
+	}
+	
+	public override List<RemoteFileDefinition> GetRemoteDefinitions() {
+		
+		string defSource = FileHelper.ReadAllText(definitionSource);
+		string bundledSource = (this.bundledSource != null) ? FileHelper.ReadAllText(this.bundledSource) : null;
+	
+		List<RemoteFileDefinition> definitions = RemoteFileXmlHelper.ParseFileDefinitionsFromXml(defSource);
+		// Without a bundled source an empty map is used, so the lookup loop below simply matches
+		// nothing.
+		Dictionary<string, int> bundledVersions = (this.bundledSource != null) ? RemoteFileXmlHelper.ParseBundledXml(bundledSource) : new Dictionary<string, int>();
+		
+		if(bundled == BundledVersionRecognision.ReadFromSeparateXml) {
+		
+			for(int i = 0; i < definitions.Count; ++i) {
+				// Names are matched exactly against the bundled map keys.
+				if(bundledVersions.ContainsKey(definitions[i].FileName)) {
+					definitions[i].BundledVersion = bundledVersions[definitions[i].FileName];
+				}
+			}
+			
+		} else if(bundled == BundledVersionRecognision.ConstantValue) { 
+		
+			// read all from the same value
+			for(int i = 0; i < definitions.Count; ++i) {
+				definitions[i].BundledVersion = this.bundledVersion;
+			}
+			
+		} else if(bundled == BundledVersionRecognision.SameAsRemoteVersion) {
+		
+			for(int i = 0; i < definitions.Count; ++i) {
+				// Copies per file, so each definition ends up UpToDate unless DownloadedVersion
+				// differs.
+				definitions[i].BundledVersion = definitions[i].RemoteVersion;
+			}
+			
+		}
+		
+		return definitions;
+	}
+}
