@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 
-public delegate float SliderConstraintDelegate(float value, float min, float max);
-
 /// <summary>
 /// A value slider whose marker lies on the segment between MinMarkerPosition and MaxMarkerPosition;
 /// a constraint delegate snaps the value and the range, and it always holds a delegate after Awake.

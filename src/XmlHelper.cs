@@ -51,7 +51,8 @@ public static class XmlHelper
 		using(XmlWriter xmlWriter = XmlWriter.Create(sw, xmlWriterSettings))
 		{
 			document.WriteTo(xmlWriter);
-			// Read inside the using block, so the text is taken before the writer is disposed.
+			// The writer buffers, so it is flushed before the text is read inside the using block.
+			xmlWriter.Flush();
 			return sw.GetStringBuilder().ToString();
 		}
 	}

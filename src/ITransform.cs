@@ -1,0 +1,6 @@
+/// <summary>
+/// One step of an animation that TransformManager runs on an object.
+/// </summary>
+public interface ITransform
+{
+}

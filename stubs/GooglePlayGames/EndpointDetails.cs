@@ -1,0 +1,7 @@
+// Stand-in for the Google Play Games plugin's Nearby endpoint (named by IDiscoveryListener only).
+namespace GooglePlayGames.BasicApi.Nearby
+{
+	public struct EndpointDetails
+	{
+	}
+}

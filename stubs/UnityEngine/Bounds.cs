@@ -1,0 +1,35 @@
+// Stand-in for UnityEngine.Bounds (real math, only the members this project calls).
+namespace UnityEngine
+{
+	/// <summary>
+	/// An axis-aligned box given by its center and its extents (half its size).
+	/// </summary>
+	public struct Bounds
+	{
+		private Vector3 center;
+		private Vector3 extents;
+
+		public Bounds(Vector3 center, Vector3 size)
+		{
+			this.center = center;
+			extents = size * 0.5f;
+		}
+
+		public Vector3 size { get { return extents * 2f; } }
+		public Vector3 min { get { return center - extents; } }
+		public Vector3 max { get { return center + extents; } }
+
+		/// <summary>
+		/// Grows the box just enough to contain point.
+		/// </summary>
+		public void Encapsulate(Vector3 point)
+		{
+			Vector3 lo = min;
+			Vector3 hi = max;
+			lo = new Vector3(Mathf.Min(lo.x, point.x), Mathf.Min(lo.y, point.y), Mathf.Min(lo.z, point.z));
+			hi = new Vector3(Mathf.Max(hi.x, point.x), Mathf.Max(hi.y, point.y), Mathf.Max(hi.z, point.z));
+			center = (lo + hi) * 0.5f;
+			extents = (hi - lo) * 0.5f;
+		}
+	}
+}

@@ -1,0 +1,175 @@
+// Stand-in for UnityEngine.Input: touches, the mouse and keys, as the host injected them through Host.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	/// <summary>
+	/// Each frame takes at most one injected change per finger and key. The mouse follows finger 0, as on a phone.
+	/// </summary>
+	public static class Input
+	{
+		private static readonly List<Touch> current = new List<Touch>();
+		private static readonly List<Touch> pending = new List<Touch>();
+		private static readonly List<KeyCode> pendingKeys = new List<KeyCode>();
+		private static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
+		private static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
+		private static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
+
+		public static Touch[] touches
+		{
+			get { return current.ToArray(); }
+		}
+
+		public static int touchCount
+		{
+			get { return current.Count; }
+		}
+
+		public static Touch GetTouch(int index)
+		{
+			return current[index];
+		}
+
+		public static Vector3 mousePosition { get; private set; }
+
+		public static bool GetMouseButton(int button)
+		{
+			return button == 0 && FindFinger(current, 0) >= 0 && current[FindFinger(current, 0)].phase != TouchPhase.Ended;
+		}
+
+		public static bool GetMouseButtonDown(int button)
+		{
+			return MousePhase(button) == TouchPhase.Began;
+		}
+
+		public static bool GetMouseButtonUp(int button)
+		{
+			return MousePhase(button) == TouchPhase.Ended;
+		}
+
+		public static bool GetKey(KeyCode key)
+		{
+			return held.Contains(key);
+		}
+
+		public static bool GetKeyDown(KeyCode key)
+		{
+			return down.Contains(key);
+		}
+
+		public static bool GetKeyUp(KeyCode key)
+		{
+			return up.Contains(key);
+		}
+
+		private static TouchPhase? MousePhase(int button)
+		{
+			int i = FindFinger(current, 0);
+			if(button != 0 || i < 0)
+			{
+				return null;
+			}
+			return current[i].phase;
+		}
+
+		private static int FindFinger(List<Touch> list, int fingerId)
+		{
+			for(int i = 0; i < list.Count; i++)
+			{
+				if(list[i].fingerId == fingerId)
+				{
+					return i;
+				}
+			}
+			return -1;
+		}
+
+		/// <summary>
+		/// Queues a change of one finger; an Ended change keeps the finger's last position.
+		/// </summary>
+		internal static void Inject(int fingerId, Vector2 position, TouchPhase phase)
+		{
+			if(phase == TouchPhase.Ended)
+			{
+				int p = pending.FindLastIndex(delegate(Touch t) { return t.fingerId == fingerId; });
+				int c = FindFinger(current, fingerId);
+				position = p >= 0 ? pending[p].position : c >= 0 ? current[c].position : position;
+			}
+			var touch = new Touch();
+			touch.fingerId = fingerId;
+			touch.position = position;
+			touch.phase = phase;
+			pending.Add(touch);
+		}
+
+		internal static void InjectKey(KeyCode key)
+		{
+			pendingKeys.Add(key);
+		}
+
+		/// <summary>
+		/// Ended touches leave, the others turn Stationary, then one pending change per finger applies.
+		/// </summary>
+		internal static void BeginFrame()
+		{
+			current.RemoveAll(delegate(Touch t) { return t.phase == TouchPhase.Ended; });
+			for(int i = 0; i < current.Count; i++)
+			{
+				Touch t = current[i];
+				t.phase = TouchPhase.Stationary;
+				t.deltaPosition = Vector2.zero;
+				current[i] = t;
+			}
+			var applied = new HashSet<int>();
+			for(int p = 0; p < pending.Count; p++)
+			{
+				Touch change = pending[p];
+				if(applied.Contains(change.fingerId))
+				{
+					continue;
+				}
+				applied.Add(change.fingerId);
+				pending.RemoveAt(p--);
+				int i = FindFinger(current, change.fingerId);
+				if(i >= 0)
+				{
+					change.deltaPosition = change.position - current[i].position;
+					current[i] = change;
+				}
+				else
+				{
+					current.Add(change);
+				}
+			}
+			int finger0 = FindFinger(current, 0);
+			if(finger0 >= 0)
+			{
+				mousePosition = current[finger0].position;
+			}
+			up.Clear();
+			foreach(KeyCode k in down)
+			{
+				up.Add(k);
+				held.Remove(k);
+			}
+			down.Clear();
+			if(pendingKeys.Count > 0)
+			{
+				down.Add(pendingKeys[0]);
+				held.Add(pendingKeys[0]);
+				pendingKeys.RemoveAt(0);
+			}
+		}
+
+		internal static void Reset()
+		{
+			current.Clear();
+			pending.Clear();
+			pendingKeys.Clear();
+			held.Clear();
+			down.Clear();
+			up.Clear();
+			mousePosition = Vector3.zero;
+		}
+	}
+}
