@@ -1,0 +1,17 @@
+// Stand-in for UnityEngine.RenderTexture: a texture a camera renders into; nothing is drawn.
+namespace UnityEngine
+{
+	public class RenderTexture : Texture
+	{
+		public static RenderTexture active;
+
+		public RenderTextureFormat format;
+
+		public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
+		{
+			this.width = width;
+			this.height = height;
+			this.format = format;
+		}
+	}
+}
