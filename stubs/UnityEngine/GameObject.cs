@@ -207,6 +207,22 @@ namespace UnityEngine
 			return result.ToArray();
 		}
 
+		/// <summary>
+		/// The first component of the type on this object or an active parent.
+		/// </summary>
+		public T GetComponentInParent<T>()
+		{
+			for(Transform t = transform; t != null; t = t.parent)
+			{
+				T found = t.gameObject.GetComponent<T>();
+				if(found != null)
+				{
+					return found;
+				}
+			}
+			return default(T);
+		}
+
 		public static GameObject Find(string name)
 		{
 			foreach(GameObject go in All)
