@@ -1072,7 +1072,8 @@ public class DynamicTable : MenuElement, DynamicTableListener
 
         if (!IsTargeting && !isPressed)
             onAnchor(this);
-        this.onAnchor.Add(onAnchor);
+        else
+            this.onAnchor.Add(onAnchor);
     }
 
     public void ManageCreatedElements()
@@ -1888,16 +1889,19 @@ public class DynamicTable : MenuElement, DynamicTableListener
 
     private void NotifyTargetFinished()
     {
+        ActionDelegate finished = onTargetFinished;
+        onTargetFinished = null;
+        onTargetCanceled = null;
         for (int i = 0; i < listeners.Count; ++i)
             listeners[i].OnTargetFinished();
-        // Works on a copy and clears the list first. A callback that calls NotifyWhenAnchored
-        // again is kept for the next finish and does not run again in this loop.
+        // Works on a copy and clears the list first, so the loop runs only the callbacks queued
+        // before it.
         List<ActionDelegate<DynamicTable>> copy = new List<ActionDelegate<DynamicTable>>(onAnchor);
         onAnchor.Clear();
         for (int i = 0; i < copy.Count; ++i)
             copy[i](this);
-        if (onTargetFinished != null)
-            onTargetFinished();
+        if (finished != null)
+            finished();
     }
 
     /// <summary>
