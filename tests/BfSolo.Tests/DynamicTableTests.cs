@@ -264,4 +264,31 @@ public class DynamicTableTests : EngineTest
 		AssertNear(0.04f, pictures[3].localPosition.z);
 		Assert.Equal(1, swipes);
 	}
+
+	[Fact]
+	public void DragRulesLockAnAxisWithNothingToScrollClampAtTheBoundsAndEndAtTheTouchBox()
+	{
+		table.AllowScrollWhenEverythingIsVisible = false;
+		table.AllowOutOfTouchbox = false;
+		Start();
+		DynamicTableHelper.FillVerticalWithObjects(table, new[] { Box("A", 1f, 1f) });
+		Drag(0f, 50f, 2, 0);
+		AssertNear(0f, table.Position.y);
+		Host.TouchUp(0);
+		Frames(5);
+
+		FillColumn();
+		table.AllowOutOfBounds = false;
+		Drag(0f, -50f, 2, 0);
+		AssertNear(0f, table.Position.y);
+		Host.TouchUp(0);
+		Frames(5);
+
+		// Up 1.5 a frame: the second move leaves the box (top at 2) and ends the drag where it was, with no glide.
+		Drag(0f, 150f, 3, 0);
+		AssertNear(1.5f, table.Position.y);
+		Host.TouchUp(0);
+		Frames(5);
+		AssertNear(1.5f, table.Position.y);
+	}
 }
