@@ -127,7 +127,7 @@ public abstract class RemoteFileBundledUnpacker
 
 			this.UnpackFile(definition, getPath(definition.FileName), out error, out errorMessage);
 
-			if (error == RemoteFileError.OK)
+			if (error == RemoteFileError.NoError)
 			{
 				result.Unpacked.Add(this.fileNamesToUnpack[i]);
 				result.UnpackTime.Add((float)DateTime.Now.Subtract(before).TotalSeconds);
@@ -156,7 +156,7 @@ public abstract class RemoteFileBundledUnpacker
 
 			this.UnpackFile(this.filesToUnpack[i], getPath(this.filesToUnpack[i].FileName), out error, out errorMessage);
 
-			if (error == RemoteFileError.OK)
+			if (error == RemoteFileError.NoError)
 			{
 				result.Unpacked.Add(this.filesToUnpack[i].FileName);
 				result.UnpackTime.Add((float)DateTime.Now.Subtract(before).TotalSeconds);
@@ -251,7 +251,7 @@ public abstract class RemoteFileBundledUnpacker
 
 			this.UnpackFile(allDefinitions[i], getPath(allDefinitions[i].FileName), out error, out errorMessage);
 
-			if (error == RemoteFileError.OK)
+			if (error == RemoteFileError.NoError)
 			{
 				status.Result.Unpacked.Add(allDefinitions[i].FileName);
 				status.Result.UnpackTime.Add((float)DateTime.Now.Subtract(before).TotalSeconds);

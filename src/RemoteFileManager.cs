@@ -118,8 +118,8 @@ public class RemoteFileManager
 			UpdateDownloadedVersions();
 		}
 
-		CollectGarbage();
 		ResolveRequirementStatus();
+		CollectGarbage();
 		MakeDownloadQueue();
 	}
 
@@ -813,7 +813,7 @@ public class RemoteFileManager
 			return false;
 		}
 
-		if (definition.DownloadStatus == DownloadStatus.UpToDate)
+		if (definition.DownloadStatus == RemoteDownloadStatus.UpToDate)
 		{
 			return false;
 		}

@@ -8,5 +8,6 @@ public enum RemoteFileRequirementStatus
 	/// <summary>
 	/// Undefinied is 5, not the default. An unassigned value reads as NotRequired.
 	/// </summary>
-	Undefinied
+	Undefinied,
+	Locked
 }

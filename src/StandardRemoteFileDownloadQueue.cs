@@ -210,7 +210,7 @@ public class StandardRemoteFileDownloadQueue : RemoteFileDownloadQueue
     private void OnDownloadFinished(RemoteFileDownloadSummary summary)
     {
         // Only a success frees the slot and starts the next download.
-        if (summary.Error == RemoteFileDownloadSummary.ErrorType.NoError)
+        if (summary.Error == RemoteFileError.NoError)
         {
             var downloadData = currentDownloads[summary.FileName];
             currentDownloads.Remove(summary.FileName);

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Security.Cryptography;
-using Common.Coroutine;
 
 /// <summary>
 /// Holds back the finish callback after the download is done until the given key is released.
