@@ -13,5 +13,15 @@ namespace UnityEngine
 			this.height = height;
 			this.format = format;
 		}
+
+		private Color[] pixels;
+
+		/// <summary>
+		/// What was rendered into it, row by row from the bottom left; blank until something draws.
+		/// </summary>
+		internal Color[] Pixels
+		{
+			get { return pixels ?? (pixels = new Color[width * height]); }
+		}
 	}
 }

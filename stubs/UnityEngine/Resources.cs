@@ -16,6 +16,10 @@ namespace UnityEngine
 
 		public static Object Load(string path)
 		{
+			if(path == "MiraRioRenderPlane")
+			{
+				return RenderPlane();
+			}
 			string directory = Path.GetDirectoryName(Path.Combine(Folder, path));
 			if(!Directory.Exists(directory))
 			{
@@ -29,6 +33,24 @@ namespace UnityEngine
 				return asset;
 			}
 			return null;
+		}
+
+		/// <summary>
+		/// The blank placeholder of the render plane prefab: a renderer with a material, and a child "Camera" with
+		/// a disabled orthographic camera framing the unit plane. Like a prefab asset, it is not in the scene.
+		/// </summary>
+		private static GameObject RenderPlane()
+		{
+			var plane = new GameObject("MiraRioRenderPlane");
+			plane.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit/Texture"));
+			Camera camera = new GameObject("Camera").AddComponent<Camera>();
+			camera.orthographicSize = 0.5f;
+			camera.enabled = false;
+			camera.transform.parent = plane.transform;
+			camera.transform.localPosition = new Vector3(0f, 0f, -1f);
+			GameObject.All.Remove(plane);
+			GameObject.All.Remove(camera.gameObject);
+			return plane;
 		}
 
 		public static T Load<T>(string path) where T : Object

@@ -69,5 +69,17 @@ namespace UnityEngine
 		public void Apply()
 		{
 		}
+
+		/// <summary>
+		/// Copies a block of RenderTexture.active into the texture, its bottom left at (destX, destY).
+		/// </summary>
+		public void ReadPixels(Rect source, int destX, int destY)
+		{
+			RenderTexture from = RenderTexture.active;
+			for(int j = 0; j < (int)source.height; j++)
+			{
+				System.Array.Copy(from.Pixels, ((int)source.y + j) * from.width + (int)source.x, pixels, (destY + j) * width + destX, (int)source.width);
+			}
+		}
 	}
 }

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Scene component beside DynamicAssetsManager that the manager hands out as its BundleManager.
+/// </summary>
+public class DynamicAssetsBundleManager : MonoBehaviour
+{
+}
