@@ -26,6 +26,7 @@ public abstract class AbstractPool <T> {
 		{
 			Delete(el);
 		}
+		unused.Clear();
 	}
 
 	public T Pop()
