@@ -17,11 +17,6 @@ public class ImmutableDictionary<TKey, TValue>
 		get { return dictionary[key]; }
 	}
 
-	public int Count
-	{
-		get { return dictionary.Count; }
-	}
-
 	public bool ContainsKey(TKey key)
 	{
 		return dictionary.ContainsKey(key);

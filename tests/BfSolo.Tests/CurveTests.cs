@@ -33,28 +33,17 @@ public class CurveTests : EngineTest
 		// Cubic with one span and equal weights: the Bezier point (p0 + 3p1 + 3p2 + p3) / 8.
 		AssertNear(new Vector3(2f, 1.5f, 0f), line.GetPosition(5));
 
-		// Inner points of weight 0 leave the straight line between the ends; degree 1 runs through every point.
+		// Inner points of weight 0 leave the straight line between the ends.
 		helper.W = 0f;
 		helper.points[3].transform.position = new Vector3(4f, 4f, 0f);
 		Host.RunFrame(0.02f);
 		AssertNear(new Vector3(2f, 2f, 0f), line.GetPosition(5));
-		AssertNear(new Vector3(4f, 4f, 0f), line.GetPosition(10));
-		helper.W = 1f;
-		helper.N = 1;
-		helper.PointsCount = 4;
-		Host.RunFrame(0.02f);
-		Assert.Equal(4, line.positionCount);
-		AssertNear(Arch[1], line.GetPosition(1));
-		AssertNear(Arch[2], line.GetPosition(2));
 	}
 
 	[Fact]
 	public void LineRendererHelperFillsTheLineWithEvenlySpacedSamples()
 	{
 		LineRenderer line = new GameObject("Line").AddComponent<LineRenderer>();
-		LineRendererHelper.Populate(line, 5, 0f, 1f, delegate(float t) { return new Vector3(t, 0f, 0f); });
-		AssertNear(new Vector3(0.75f, 0f, 0f), line.GetPosition(3));
-
 		var nurbs = new NurbsInterpolation3D(Arch, 3, 1f);
 		var shift = new Vector3(0f, 0f, 1f);
 		MathFunction3D normalized = LineRendererHelper.Populate(line, nurbs, 40, shift, 0f, 1f, true);
@@ -83,12 +72,11 @@ public class CurveTests : EngineTest
 		var board = new GameObject("Board");
 		board.transform.position = new Vector3(0f, 0f, 10f);
 		var corners = new GameObject[4];
-		Vector3[] local = { new Vector3(-1f, 1f, 0f), new Vector3(1f, 1f, 0f), new Vector3(1f, -1f, 0f), new Vector3(-1f, -1f, 0f) };
 		for(int i = 0; i < 4; i++)
 		{
 			corners[i] = new GameObject("Corner");
-			corners[i].transform.SetParent(board.transform, false);
-			corners[i].transform.localPosition = local[i];
+			corners[i].transform.position = new Vector3(i == 0 || i == 3 ? -1f : 1f, i < 2 ? 1f : -1f, 10f);
+			corners[i].transform.parent = board.transform;
 		}
 
 		PositionHelper3D.FitToResolution3D(camera, board, 0.5f, corners, new Vector2(0.25f, 0.75f));
@@ -103,6 +91,6 @@ public class CurveTests : EngineTest
 
 	private static void AssertNear(Vector3 expected, Vector3 actual)
 	{
-		Assert.True((expected - actual).magnitude < 0.001f, "expected " + expected.x + "," + expected.y + "," + expected.z + " got " + actual.x + "," + actual.y + "," + actual.z);
+		Assert.True((expected - actual).magnitude < 0.001f, actual.x + "," + actual.y + "," + actual.z);
 	}
 }

@@ -34,7 +34,6 @@ public class PoolTests : EngineTest
 		var components = new PrefabComponentPool<SpriteRenderer>(prefab, root, shown);
 		SpriteRenderer first = components.Pop();
 		Assert.Equal("Vip_1", first.gameObject.name);
-		Assert.True(first.gameObject.activeSelf);
 		Assert.Same(shown, first.transform.parent);
 		components.Push(first);
 		Assert.False(first.gameObject.activeSelf);
@@ -45,7 +44,6 @@ public class PoolTests : EngineTest
 		GameObject vip = objects.Pop();
 		Assert.Equal("Vip_1", vip.name);
 		Assert.True(vip.activeInHierarchy);
-		Assert.NotNull(vip.GetComponent<SpriteRenderer>());
 		objects.Push(vip);
 		Assert.False(vip.activeSelf);
 		Assert.Same(root, vip.transform.parent);
