@@ -111,9 +111,8 @@ public class TelralixApplicationCallback : MonoBehaviour
 			timeToEndMemoryWarningInfo -= Time.deltaTime;
 		}
 		
-		// Indexed loop reads Count each pass, so a callback added during the loop also runs this
-		// frame, and one removed can make the next callback be skipped.
-		for(int i = 0; i < onUpdate.Count; ++i) onUpdate[i]();
+		// Runs a copy, so a callback that removes itself does not make the next one skip this frame.
+		foreach(ActionDelegate update in onUpdate.ToArray()) update();
 	}
 	
 	/// <summary>

@@ -36,8 +36,12 @@ public class TelralixDebugSystem : MonoBehaviour
 
 	private void Awake()
 	{
-		// The object starts hidden, so Awake-time setup such as collecting debuggers or building
-		// buttons never runs here.
+		// Setup runs here, before the object hides itself until the console is opened.
+		sender = GetComponent<TelralixDebugSender>();
+		projectOptions = GetComponent<TelralixDebugSystemProjectOptions>();
+		RetrieveAttachedDebuggers();
+		InitializeDebuggers();
+		GenerateButtons();
 		gameObject.SetActive(false);
 	}
 

@@ -44,11 +44,19 @@ public class TelralixProfiler
 
     public int StartTimer(string timerName)
     {
-        return 0;
+        RunningTimerData timerData = new RunningTimerData { Id = nextTaskID++, FullName = currentBaseName + timerName, StartTime = DateTime.Now };
+        running.Add(timerData.Id, timerData);
+        return timerData.Id;
     }
 
     public void StopTimer(int id)
     {
+        RunningTimerData timerData;
+        if (running.TryGetValue(id, out timerData))
+        {
+            running.Remove(id);
+            StopTimer(timerData);
+        }
     }
 
     public void StopTimer(string name)

@@ -248,5 +248,13 @@ namespace UnityEngine
 				}
 			}
 		}
+
+		/// <summary>
+		/// The next frame's OnGUI sees one click on the IMGUI button or toggle with this label.
+		/// </summary>
+		public static void ClickGUI(string label)
+		{
+			GUI.InjectClick(label);
+		}
 	}
 }
