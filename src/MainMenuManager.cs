@@ -187,10 +187,10 @@ public class MainMenuManager : MonoBehaviour
 			Vector3 last;
 			if(type != MenuEventType.Press && lastPositions.TryGetValue(press.id, out last))
 			{
-				e.DX = e.WorldPosition.x - last.x;
-				e.DY = e.WorldPosition.y - last.y;
+				e.DX = press.position.x - last.x;
+				e.DY = press.position.y - last.y;
 			}
-			lastPositions[press.id] = e.WorldPosition;
+			lastPositions[press.id] = press.position;
 			if(TopMenu != null)
 			{
 				TopMenu.HandleEvent(e);

@@ -46,6 +46,13 @@ public class MenuElement : MonoBehaviour
 	{
 	}
 
+	/// <summary>
+	/// Sees the special events of the other elements of its menu (a detector of a carousel, say) before the menu.
+	/// </summary>
+	public virtual void ProcessCompountEvent(MenuElement element, MenuEvent evt)
+	{
+	}
+
 	public bool IsInTouchBox(float x, float y)
 	{
 		Vector3 center = transform.position;

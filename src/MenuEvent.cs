@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// One input event routed to a menu: a press, move or release of a finger (Id) at a world position, Back,
-/// or a special event an element raised (SpecialValue). DX and DY are the world move since the last event.
+/// or a special event an element raised (SpecialValue). DX and DY are the screen move in pixels since the last event.
 /// </summary>
 public class MenuEvent
 {

@@ -84,6 +84,13 @@ public class MenuManager : MonoBehaviour
 
 	internal void OnElementEvent(MenuElement element, MenuEvent e)
 	{
+		foreach(MenuElement other in elements.ToArray())
+		{
+			if(other != element)
+			{
+				other.ProcessCompountEvent(element, e);
+			}
+		}
 		EventCallback.OnMenuEvent(element, e);
 	}
 }

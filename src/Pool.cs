@@ -52,6 +52,23 @@ public abstract class AbstractPool <T> {
 		unused.Add(element);
 	}
 
+	/// <summary>
+	/// The idle elements, ready to be popped.
+	/// </summary>
+	public int Count
+	{
+		get { return unused.Count; }
+	}
+
+	/// <summary>
+	/// Takes the element back and deletes it instead of keeping it for reuse.
+	/// </summary>
+	public void PushAndDestroy(T element)
+	{
+		AfterPush(element);
+		Delete(element);
+	}
+
 	protected abstract T CreateElement();
 	protected virtual void BeforePop(T element) {}
 	protected virtual void AfterPush(T element) {}

@@ -231,7 +231,7 @@ public class SliderMarker : MenuElement
 
     #region MenuCompatible
     /// <summary>
-    /// Move and Release events are always accepted, so a drag keeps tracking outside the touch box;
+    /// Move and Release events are accepted while the marker is pressed, so a drag keeps tracking outside the touch box;
     /// a Press is accepted only inside the box and only while no press is active.
     /// </summary>
     public override bool CheckEvent(MenuEvent e)
@@ -243,7 +243,7 @@ public class SliderMarker : MenuElement
                 return true;
             }
         }
-        if (e.Type == MenuEventType.Move || e.Type == MenuEventType.Release)
+        if (isPressed && (e.Type == MenuEventType.Move || e.Type == MenuEventType.Release))
         {
             return true;
         }

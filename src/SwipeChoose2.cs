@@ -207,7 +207,7 @@ public class SwipeChoose2 : MenuElement
         MoveToPositionImmediately(index);
     }
 
-    public void ProcessCompountEvent(MenuElement element, MenuEvent evt)
+    public override void ProcessCompountEvent(MenuElement element, MenuEvent evt)
     {
         if(element == Detector && !Continuous) {
             if(evt.Type == MenuEventType.Special && evt.SpecialValue == SPECIAL_EVENT_CHOOSEN) {

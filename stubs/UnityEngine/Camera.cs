@@ -78,5 +78,18 @@ namespace UnityEngine
 		{
 			return ScreenToWorldPoint(new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z));
 		}
+
+		public RenderTexture targetTexture;
+
+		/// <summary>
+		/// Nothing is drawn: the target texture is only marked rendered.
+		/// </summary>
+		public void Render()
+		{
+			if(targetTexture != null)
+			{
+				targetTexture.rendered = true;
+			}
+		}
 	}
 }

@@ -13,5 +13,20 @@ namespace UnityEngine
 			this.height = height;
 			this.format = format;
 		}
+
+		/// <summary>
+		/// Stand-in only: a camera rendered into it since its contents were last discarded.
+		/// </summary>
+		public bool rendered;
+
+		public void DiscardContents()
+		{
+			rendered = false;
+		}
+
+		public void Release()
+		{
+			rendered = false;
+		}
 	}
 }
