@@ -23,5 +23,20 @@ namespace UnityEngine
 		{
 			get { return pixels ?? (pixels = new Color[width * height]); }
 		}
+
+		/// <summary>
+		/// Stand-in only: a camera rendered into it since its contents were last discarded.
+		/// </summary>
+		public bool rendered;
+
+		public void DiscardContents()
+		{
+			rendered = false;
+		}
+
+		public void Release()
+		{
+			rendered = false;
+		}
 	}
 }
