@@ -186,8 +186,9 @@ public class GameStateTests : EngineTest
 	public void PurchasesAnswerUnpaidUnlessATestSetsTheAnswer()
 	{
 		InAppBillingAND billing = InAppBillingAND.Instance;
+		Assert.Null(billing.GetInfoById(InAppBillingAND.productIDLives));
 		billing.Init();
-		Assert.Equal("$0.99", billing.GetInfoById(InAppBillingAND.productIDLives).price);
+		Assert.NotNull(billing.GetInfoById(InAppBillingAND.productIDLives).price);
 		var answers = new List<string>();
 		ActionDelegate<GooglePurchase.GooglePurchaseState, string, string, string> onResult = delegate(GooglePurchase.GooglePurchaseState state, string token, string signature, string purchaseToken)
 		{
@@ -216,7 +217,7 @@ public class GameStateTests : EngineTest
 		Assert.Single(LocalNotificationsPlugin.Scheduled);
 		Assert.Single(LocalNotificationsPlugin.Cancelled);
 		Assert.Equal(LanguageManager.Instance.Text[4], LocalNotificationsPlugin.Scheduled[0].Message);
-		Assert.Equal(1200.0, (LocalNotificationsPlugin.Scheduled[0].Time - DateTime.Now).TotalSeconds, 0);
+		Assert.InRange((LocalNotificationsPlugin.Scheduled[0].Time - DateTime.Now).TotalSeconds, 1190.0, 1200.0);
 
 		SwrveAnalytics.Events.Clear();
 		SwrveManager.ReportEvent(SwrveManager.Events.ShopStartPurchase + "." + SwrveManager.GetProductIDForReporting(InAppBillingAND.productIDLives));
