@@ -52,6 +52,7 @@ public class ZipRemoteFileDownloadAction : RemoteFileDownloadAction {
 	
 	public override void Save(string targetFileName) {		
 		// Save must come after Download, since tmpFileName is set only there.
+		File.Delete(targetFileName);
 		File.Move(tmpFileName, targetFileName);
 	}
 	

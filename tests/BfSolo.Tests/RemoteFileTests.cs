@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -93,27 +94,6 @@ public class RemoteFileTests : EngineTest
 		}
 	}
 
-	/// <summary>
-	/// The bundled unpacker a game writes for its build: takes each file from a zip with FileHelper.UnzipFile.
-	/// </summary>
-	private class ZipEntryUnpacker : RemoteFileBundledUnpacker
-	{
-		private readonly string zip;
-
-		public ZipEntryUnpacker(string zip)
-		{
-			this.zip = zip;
-		}
-
-		protected override void UnpackFile(RemoteFileDefinition definition, string target, out RemoteFileError error, out string message)
-		{
-			Directory.CreateDirectory(Path.GetDirectoryName(target));
-			bool enough;
-			FileHelper.UnzipFile(zip, definition.FileName, target, out enough, out message);
-			error = enough ? RemoteFileError.NoError : RemoteFileError.NoDiskSpace;
-		}
-	}
-
 	private readonly LocalServer server = new LocalServer();
 
 	public RemoteFileTests()
@@ -129,7 +109,7 @@ public class RemoteFileTests : EngineTest
 	}
 
 	/// <summary>
-	/// Writes a definitions XML; each entry is "name:version:size", served by the local server.
+	/// Writes a definitions XML; each entry is "name:version:size[:tags]", served by the local server.
 	/// </summary>
 	private string Definitions(params string[] entries)
 	{
@@ -138,7 +118,7 @@ public class RemoteFileTests : EngineTest
 		{
 			string[] p = entry.Split(':');
 			xml.Append("<remote-file-def><file-name>" + p[0] + "</file-name><url>" + server.Url + p[0] + "</url><remote-version>" + p[1]
-				+ "</remote-version><size>" + p[2] + "</size></remote-file-def>");
+				+ "</remote-version><size>" + p[2] + "</size>" + (p.Length > 3 ? "<tags>" + p[3] + "</tags>" : "") + "</remote-file-def>");
 		}
 		string path = Path.Combine(DataPath, "definitions.xml");
 		File.WriteAllText(path, xml.Append("</remotes>").ToString());
@@ -243,20 +223,29 @@ public class RemoteFileTests : EngineTest
 		string zipPath = Path.Combine(DataPath, "bundle.zip");
 		using(var zip = new ZipOutputStream(File.Create(zipPath)))
 		{
-			foreach(string name in new[] { "atlas.png", "level.xml" })
+			zip.PutNextEntry(new ZipEntry("gfx/atlas.png"));
+			byte[] bytes = Encoding.UTF8.GetBytes("packed atlas.png");
+			zip.Write(bytes, 0, bytes.Length);
+			// A compressed bundled file is a zip of its own inside the bundle.
+			var inner = new MemoryStream();
+			using(var level = new ZipOutputStream(inner))
 			{
-				zip.PutNextEntry(new ZipEntry(name));
-				byte[] bytes = Encoding.UTF8.GetBytes("packed " + name);
-				zip.Write(bytes, 0, bytes.Length);
+				level.PutNextEntry(new ZipEntry("level.xml"));
+				bytes = Encoding.UTF8.GetBytes("packed level.xml");
+				level.Write(bytes, 0, bytes.Length);
 			}
+			zip.PutNextEntry(new ZipEntry("level.xml.zip"));
+			bytes = inner.ToArray();
+			zip.Write(bytes, 0, bytes.Length);
 		}
+		new GameObject("Callbacks", typeof(TelralixApplicationCallback));
 		string bundled = Path.Combine(DataPath, "bundled.xml");
 		File.WriteAllText(bundled, "<bundled-files><file><name>atlas.png</name><bundled-version>3</bundled-version></file>"
 			+ "<file><name>level.xml</name><bundled-version>3</bundled-version></file></bundled-files>");
 		RemoteFileManagerDescription description = RemoteFileManagerDescription.CreateDefault();
-		description.BundledUnpacker = new ZipEntryUnpacker(zipPath);
+		description.BundledUnpacker = new ZipRemoteFileBundleUnpacker(zipPath);
 		description.ApplicationVersion = 2;
-		RemoteFileManager manager = NewManager(description, new XmlRemoteFileDefinitionSource(Definitions("atlas.png:3:30", "level.xml:3:70"), bundled), Status.Mandatory);
+		RemoteFileManager manager = NewManager(description, new XmlRemoteFileDefinitionSource(Definitions("atlas.png:3:30", "level.xml:3:70:bundled-compressed"), bundled), Status.Mandatory);
 		manager.UpdateStatus(true);
 		Assert.Equal(RemoteFileManager.DownloadState.UpToDate, manager.State);
 
@@ -271,6 +260,7 @@ public class RemoteFileTests : EngineTest
 		Assert.Equal(new[] { "level.xml" }, status.Result.Unpacked);
 		Assert.Equal(1f, status.Progress);
 		Assert.Equal("packed level.xml", Read(manager.GetBundledFilePath("level.xml")));
+		Assert.Equal(new[] { "atlas.png", "level.xml" }, Directory.GetFiles(Path.Combine(DataPath, "BUNDLED")).Select(Path.GetFileName).OrderBy(n => n));
 		var database = new PlayerPrefsRemoteFileDatabase("remote_file_bundled_database");
 		database.Load();
 		Assert.Equal(new[] { 3, 3 }, new[] { database.GetVersion("atlas.png"), database.GetVersion("level.xml") });
