@@ -54,4 +54,12 @@ public class Balance
 		new VipPack(15, 15, 15, 30 * 86400),
 		new VipPack(40, 40, 40, 90 * 86400)
 	};
+
+	/// <summary>
+	/// A level's time, a time freeze's length, the continues of one game and the continues video ads may give in one game.
+	/// </summary>
+	public float GameTime = 30f;
+	public float TimeFreezeTime = 5f;
+	public int ContinuesPerSession = 3;
+	public int ContinuesByVideoAdSessionLimit = 1;
 }
