@@ -148,7 +148,7 @@ public class BfSoloMenuHelper
         });
     }
 
-	public static void AnimateShowMenu(BfSoloMenu menu, ActionDelegate onFinish)
+	public static void AnimateShowMenu(BfSoloMenu menu, ActionDelegate onFinish = null)
     {
 		Loading.Instance.Show(lockObject, 0, null);
         Lock @lock = new Lock();

@@ -103,8 +103,8 @@ public class GameMenu : BfSoloMenu
 
         GridGraphic.gameObject.SetActive(true);
 
-        InputManager.Instance.delegateOnPressStarted[InputLayer._2D_IN_GAME] += OnPress;
-        InputManager.Instance.delegateOnPressMoved[InputLayer._2D_IN_GAME] += OnMove;
+        InputManager.Instance.delegateOnPressStarted[InputLayer.Game] += OnPress;
+        InputManager.Instance.delegateOnPressMoved[InputLayer.Game] += OnMove;
 
         LoadLevel(true);
         BlockInput = false;
@@ -124,8 +124,8 @@ public class GameMenu : BfSoloMenu
 
     public override void OnUnload()
     {
-        InputManager.Instance.delegateOnPressStarted[InputLayer._2D_IN_GAME] -= OnPress;
-        InputManager.Instance.delegateOnPressMoved[InputLayer._2D_IN_GAME] -= OnMove;
+        InputManager.Instance.delegateOnPressStarted[InputLayer.Game] -= OnPress;
+        InputManager.Instance.delegateOnPressMoved[InputLayer.Game] -= OnMove;
 
         GridGraphic.gameObject.SetActive(false);
         StopTimeWarning();

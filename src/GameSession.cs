@@ -182,13 +182,16 @@ public class GameSession
 		SoundManager.Instance.PlayMusic("music_gameplay_layer_1", 1, 3);
 	}
 
+	/// <summary>
+	/// The summary plays the menu track (the code names no track of its own).
+	/// </summary>
 	public void PlaySummaryMusic()
 	{
-		SoundManager.Instance.PlayMusic("music_summary", 1, 3);
+		SoundManager.Instance.PlayMusic("sfx_background", 1, 3);
 	}
 
 	/// <summary>
-	/// The menu music comes back.
+	/// The menu track goes on into the next menu.
 	/// </summary>
 	public void StopSummaryMusic()
 	{

@@ -50,12 +50,15 @@ public class MenuManager : MonoBehaviour
 		elements.Sort(delegate(MenuElement a, MenuElement b) { return a.transform.position.z.CompareTo(b.transform.position.z); });
 	}
 
+	/// <summary>
+	/// The elements are retrieved after OnLoad, so those the menu switches on there take input.
+	/// </summary>
 	internal void Load()
 	{
 		OnLoadedCounter++;
 		gameObject.SetActive(true);
-		RetrieveElements();
 		EventCallback.OnLoad();
+		RetrieveElements();
 	}
 
 	internal void Unload()
