@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// The scene's menus, by the names of their objects under this one, and the list of active menus, the top
 /// one last. Only the top menu gets input: touches from InputManager's Menu layer and Back (Escape).
-/// Inactive menus are switched off; every menu is initialized on first use.
+/// Inactive menus are switched off; every menu is initialized on first use (Initialize, FitToResolution and,
+/// with the scene's language loaded, AfterTranslation).
 /// </summary>
 public class MainMenuManager : MonoBehaviour
 {
@@ -68,6 +69,10 @@ public class MainMenuManager : MonoBehaviour
 		{
 			menu.EventCallback.Initialize();
 			menu.EventCallback.FitToResolution(true);
+			if(LanguageManager.Instance != null)
+			{
+				menu.EventCallback.AfterTranslation(LanguageManager.Instance.CurrentLanguage, true);
+			}
 			menu.gameObject.SetActive(false);
 		}
 	}

@@ -20,6 +20,7 @@ public class GameTests : EngineTest
 	/// </summary>
 	private static void StartAfterTutorial()
 	{
+		NewProcess();
 		GameScene.Build();
 		UserInterface.Instance.LastTutorialPage = 8;
 		UserInterface.Instance.LastDailyRewardIndex = 0;
@@ -31,8 +32,19 @@ public class GameTests : EngineTest
 	{
 		UserPlayerPrefs.Save();
 		Host.Reset();
+		NewProcess();
 		GameScene.Build();
 		Commands.Wait(1f);
+	}
+
+	/// <summary>
+	/// The plain singletons a new process would make anew.
+	/// </summary>
+	private static void NewProcess()
+	{
+		const System.Reflection.BindingFlags Static = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
+		typeof(AchievementManager).GetField("instance", Static).SetValue(null, null);
+		typeof(AdsManager).GetField("_instance", Static).SetValue(null, null);
 	}
 
 	private static string Top
@@ -363,5 +375,21 @@ public class GameTests : EngineTest
 		Commands.Back();
 		Tap("YesButton");
 		Assert.True(Application.QuitRequested);
+	}
+
+	[Fact]
+	public void AchievementsCountActionsResetPerGameSurviveARestartAndReachTheSocialPlatform()
+	{
+		StartAfterTutorial();
+		string log = CaptureLog(delegate { AchievementManager.Instance.NotifyAction(AchievementManager.ActionType.AnchorUsed, 2); });
+		Assert.Contains("Social: progress 66 reported to CgkIwKL_pOsCEAIQDQ", log);
+		AchievementManager.Instance.NotifyAction(AchievementManager.ActionType.ShipSunk, 5);
+		AchievementManager.Instance.ResetValues(AchievementManager.ResetPolicy.BeforeGame);
+		log = CaptureLog(delegate { AchievementManager.Instance.NotifyAction(AchievementManager.ActionType.ShipSunk); });
+		Assert.Contains("Social: progress 4 reported to CgkIwKL_pOsCEAIQCQ", log);
+
+		Restart();
+		log = CaptureLog(delegate { AchievementManager.Instance.NotifyAction(AchievementManager.ActionType.AnchorUsed); });
+		Assert.Contains("Social: achievement completed CgkIwKL_pOsCEAIQDQ", log);
 	}
 }
