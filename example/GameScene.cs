@@ -247,6 +247,15 @@ public static class GameScene
 		return button.gameObject;
 	}
 
+	/// <summary>
+	/// Scroll arrows lie over the table's rows, so they take the touches there.
+	/// </summary>
+	private static void Arrows(Button top, Button bottom)
+	{
+		top.transform.localPosition += new Vector3(0f, 0f, -0.5f);
+		bottom.transform.localPosition += new Vector3(0f, 0f, -0.5f);
+	}
+
 	private static void BuildShopMenu(Transform m)
 	{
 		ShopMenu menu = Menu<ShopMenu>("ShopMenu", m, 60f, 0f, true);
@@ -271,6 +280,7 @@ public static class GameScene
 		menu.CloseButton = S.Button("ShopCloseButton", t, 2.8f, 5.6f, 1f, 1f);
 		menu.TopArrow = S.Button("TopArrow", t, 0f, 4.1f, 1f, 0.6f);
 		menu.BottomArrow = S.Button("BottomArrow", t, 0f, -4.4f, 1f, 0.6f);
+		Arrows(menu.TopArrow, menu.BottomArrow);
 		menu.DisableAdsTitleText = S.Text("DisableAdsTitleText", t, 0f, -5f);
 		menu.DisableAdsMainText = S.Text("DisableAdsMainText", t, 0f, -5.5f);
 	}
@@ -313,6 +323,7 @@ public static class GameScene
 		menu.CloseButton = S.Button("TextCloseButton", t, 2.8f, 5.6f, 1f, 1f);
 		menu.TopArrow = S.Button("TextTopArrow", t, 0f, 4.1f, 1f, 0.6f);
 		menu.BottomArrow = S.Button("TextBottomArrow", t, 0f, -4.9f, 1f, 0.6f);
+		Arrows(menu.TopArrow, menu.BottomArrow);
 		menu.CreditsTopIcon = S.Sprite("CreditsTopIcon", t, 0f, 4.8f, 1f, 1f);
 		menu.InfoTopIcon = S.Sprite("InfoTopIcon", t, 0f, 4.8f, 1f, 1f);
 	}

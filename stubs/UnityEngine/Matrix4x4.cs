@@ -41,39 +41,6 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Orthographic projection to clip space (-1..1 on each axis), OpenGL-style as Unity's:
-		/// the camera looks down -z, so zNear and zFar are distances along -z.
-		/// </summary>
-		public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar)
-		{
-			Matrix4x4 m = new Matrix4x4();
-			m.m00 = 2f / (right - left);
-			m.m03 = -(right + left) / (right - left);
-			m.m11 = 2f / (top - bottom);
-			m.m13 = -(top + bottom) / (top - bottom);
-			m.m22 = -2f / (zFar - zNear);
-			m.m23 = -(zFar + zNear) / (zFar - zNear);
-			m.m33 = 1f;
-			return m;
-		}
-
-		/// <summary>
-		/// Perspective projection with a vertical field of view in degrees, OpenGL-style as Unity's:
-		/// the camera looks down -z and clip w is the distance in front of it.
-		/// </summary>
-		public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
-		{
-			float f = (float)(1.0 / Math.Tan(fov * Math.PI / 360.0));
-			Matrix4x4 m = new Matrix4x4();
-			m.m00 = f / aspect;
-			m.m11 = f;
-			m.m22 = (zFar + zNear) / (zNear - zFar);
-			m.m23 = 2f * zFar * zNear / (zNear - zFar);
-			m.m32 = -1f;
-			return m;
-		}
-
-		/// <summary>
 		/// The inverse matrix, or all zeros when this one cannot be inverted.
 		/// </summary>
 		public Matrix4x4 inverse
@@ -166,15 +133,6 @@ namespace UnityEngine
 				}
 			}
 			return FromArray(r);
-		}
-
-		public static Vector4 operator *(Matrix4x4 m, Vector4 v)
-		{
-			return new Vector4(
-				m.m00 * v.x + m.m01 * v.y + m.m02 * v.z + m.m03 * v.w,
-				m.m10 * v.x + m.m11 * v.y + m.m12 * v.z + m.m13 * v.w,
-				m.m20 * v.x + m.m21 * v.y + m.m22 * v.z + m.m23 * v.w,
-				m.m30 * v.x + m.m31 * v.y + m.m32 * v.z + m.m33 * v.w);
 		}
 
 		/// <summary>

@@ -300,8 +300,10 @@ public class GameTests : EngineTest
 		}
 		Host.TouchUp(0);
 		Commands.Wait(1f);
-		Assert.True(table.Position.y > 0f);
+		float dragged = table.Position.y;
+		Assert.True(dragged > 0f);
 		Tap("TopArrow");
+		Assert.True(table.Position.y < dragged);
 		int continues = UserInterface.Instance.Continues;
 		Assert.Contains("canceled", CaptureLog(delegate { Tap("BuyContinues"); }));
 		Assert.Equal(continues, UserInterface.Instance.Continues);
