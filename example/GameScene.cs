@@ -18,7 +18,6 @@ public static class GameScene
 
 		Camera menuCamera = S.Object<Camera>("MenuCamera", r, 0f, 0f, -10f);
 		menuCamera.orthographicSize = 6.4f;
-		menuCamera.tag = "MainCamera";
 
 		S.Object<Scheduler>("Scheduler", r);
 		S.Object<TransformManager>("TransformManager", r);

@@ -30,9 +30,5 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isActiveAndEnabled
-		{
-			get { return isEnabled && gameObject.activeInHierarchy; }
-		}
 	}
 }

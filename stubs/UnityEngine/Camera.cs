@@ -11,24 +11,6 @@ namespace UnityEngine
 		public float orthographicSize = 5f;
 		public float fieldOfView = 60f;
 
-		public static Camera main
-		{
-			get
-			{
-				Camera first = null;
-				foreach(Object o in FindObjectsOfType(typeof(Camera)))
-				{
-					var camera = (Camera)o;
-					if(camera.tag == "MainCamera")
-					{
-						return camera;
-					}
-					first = first ?? camera;
-				}
-				return first;
-			}
-		}
-
 		public float fov
 		{
 			get { return fieldOfView; }

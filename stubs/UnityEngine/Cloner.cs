@@ -76,7 +76,6 @@ namespace UnityEngine
 		{
 			var copy = new GameObject(source.name);
 			copy.layer = source.layer;
-			copy.tag = source.tag;
 			map[source] = copy;
 			map[source.transform] = copy.transform;
 			if(!source.activeSelf)

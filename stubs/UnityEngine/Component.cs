@@ -25,12 +25,6 @@ namespace UnityEngine
 			set { owner.name = value; }
 		}
 
-		public string tag
-		{
-			get { return owner.tag; }
-			set { owner.tag = value; }
-		}
-
 		public Component GetComponent(System.Type type)
 		{
 			return owner.GetComponent(type);

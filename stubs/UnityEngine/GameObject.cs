@@ -15,7 +15,6 @@ namespace UnityEngine
 		private bool active = true;
 
 		public int layer;
-		public string tag = "Untagged";
 
 		public GameObject() : this("New Game Object")
 		{

@@ -1,55 +1,22 @@
-// Stand-in for UnityEngine.Input: touches, the mouse and keys, as the host injected them through Host.
+// Stand-in for UnityEngine.Input: touches and keys, as the host injected them through Host.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	/// <summary>
-	/// Each frame takes at most one injected change per finger and key. The mouse follows finger 0, as on a phone.
+	/// Each frame takes at most one injected change per finger and key.
 	/// </summary>
 	public static class Input
 	{
 		private static readonly List<Touch> current = new List<Touch>();
 		private static readonly List<Touch> pending = new List<Touch>();
 		private static readonly List<KeyCode> pendingKeys = new List<KeyCode>();
-		private static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
 		private static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
 		private static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
 
 		public static Touch[] touches
 		{
 			get { return current.ToArray(); }
-		}
-
-		public static int touchCount
-		{
-			get { return current.Count; }
-		}
-
-		public static Touch GetTouch(int index)
-		{
-			return current[index];
-		}
-
-		public static Vector3 mousePosition { get; private set; }
-
-		public static bool GetMouseButton(int button)
-		{
-			return button == 0 && FindFinger(current, 0) >= 0 && current[FindFinger(current, 0)].phase != TouchPhase.Ended;
-		}
-
-		public static bool GetMouseButtonDown(int button)
-		{
-			return MousePhase(button) == TouchPhase.Began;
-		}
-
-		public static bool GetMouseButtonUp(int button)
-		{
-			return MousePhase(button) == TouchPhase.Ended;
-		}
-
-		public static bool GetKey(KeyCode key)
-		{
-			return held.Contains(key);
 		}
 
 		public static bool GetKeyDown(KeyCode key)
@@ -60,16 +27,6 @@ namespace UnityEngine
 		public static bool GetKeyUp(KeyCode key)
 		{
 			return up.Contains(key);
-		}
-
-		private static TouchPhase? MousePhase(int button)
-		{
-			int i = FindFinger(current, 0);
-			if(button != 0 || i < 0)
-			{
-				return null;
-			}
-			return current[i].phase;
 		}
 
 		private static int FindFinger(List<Touch> list, int fingerId)
@@ -117,7 +74,6 @@ namespace UnityEngine
 			{
 				Touch t = current[i];
 				t.phase = TouchPhase.Stationary;
-				t.deltaPosition = Vector2.zero;
 				current[i] = t;
 			}
 			var applied = new HashSet<int>();
@@ -133,7 +89,6 @@ namespace UnityEngine
 				int i = FindFinger(current, change.fingerId);
 				if(i >= 0)
 				{
-					change.deltaPosition = change.position - current[i].position;
 					current[i] = change;
 				}
 				else
@@ -141,22 +96,15 @@ namespace UnityEngine
 					current.Add(change);
 				}
 			}
-			int finger0 = FindFinger(current, 0);
-			if(finger0 >= 0)
-			{
-				mousePosition = current[finger0].position;
-			}
 			up.Clear();
 			foreach(KeyCode k in down)
 			{
 				up.Add(k);
-				held.Remove(k);
 			}
 			down.Clear();
 			if(pendingKeys.Count > 0)
 			{
 				down.Add(pendingKeys[0]);
-				held.Add(pendingKeys[0]);
 				pendingKeys.RemoveAt(0);
 			}
 		}
@@ -166,10 +114,8 @@ namespace UnityEngine
 			current.Clear();
 			pending.Clear();
 			pendingKeys.Clear();
-			held.Clear();
 			down.Clear();
 			up.Clear();
-			mousePosition = Vector3.zero;
 		}
 	}
 }

@@ -17,19 +17,5 @@ namespace UnityEngine
 			return Host.StartCoroutine(this, routine);
 		}
 
-		public void StopCoroutine(Coroutine routine)
-		{
-			Host.StopCoroutine(routine);
-		}
-
-		public void StopAllCoroutines()
-		{
-			Host.StopCoroutines(this);
-		}
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
-		}
 	}
 }

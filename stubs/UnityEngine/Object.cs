@@ -21,11 +21,6 @@ namespace UnityEngine
 			set { objectName = value; }
 		}
 
-		public int GetInstanceID()
-		{
-			return instanceId;
-		}
-
 		public static implicit operator bool(Object o)
 		{
 			return !IsNull(o);
@@ -79,11 +74,6 @@ namespace UnityEngine
 			{
 				Host.QueueDestroy(obj);
 			}
-		}
-
-		public static void Destroy(Object obj, float delay)
-		{
-			Destroy(obj);
 		}
 
 		public static void DestroyImmediate(Object obj)

@@ -74,11 +74,6 @@ namespace UnityEngine
 			Values.Remove(key);
 		}
 
-		public static void DeleteAll()
-		{
-			Values.Clear();
-		}
-
 		/// <summary>
 		/// One line a value: type letter, escaped key, escaped value.
 		/// </summary>

@@ -77,11 +77,6 @@ namespace UnityEngine
 			get { return Children.Count; }
 		}
 
-		public Transform GetChild(int index)
-		{
-			return Children[index];
-		}
-
 		public IEnumerator GetEnumerator()
 		{
 			return Children.ToArray().GetEnumerator();
@@ -194,9 +189,5 @@ namespace UnityEngine
 			localRotation = localRotation * Quaternion.Euler(xAngle, yAngle, zAngle);
 		}
 
-		public void Translate(Vector3 translation)
-		{
-			position = position + rotation * translation;
-		}
 	}
 }
