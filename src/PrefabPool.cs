@@ -4,40 +4,22 @@ using UnityEngine;
 /// PrefabComponentPool's twin that hands out the prefab's copies themselves: they wait inactive under root and
 /// are activated and moved under popRoot on Pop.
 /// </summary>
-public class PrefabPool : AbstractPool<GameObject>
+public class PrefabPool
 {
-	private GameObject prefab;
-	private Transform root;
-	private Transform popRoot;
+	private readonly PrefabComponentPool<Transform> transforms;
 
 	public PrefabPool(GameObject prefab, Transform root, Transform popRoot)
 	{
-		this.prefab = prefab;
-		this.root = root;
-		this.popRoot = popRoot;
+		transforms = new PrefabComponentPool<Transform>(prefab, root, popRoot);
 	}
 
-	protected override GameObject CreateElement()
+	public GameObject Pop()
 	{
-		var go = GameObject.Instantiate(prefab) as GameObject;
-		go.transform.parent = root;
-		go.SetActive(false);
-		go.name = prefab.name + "_" + CreatedCount;
-		return go;
+		return transforms.Pop().gameObject;
 	}
 
-	protected override void AfterPush(GameObject element)
+	public void Push(GameObject element)
 	{
-		element.transform.parent = root;
-		element.SetActive(false);
-	}
-
-	protected override void BeforePop(GameObject element)
-	{
-		element.SetActive(true);
-		if(popRoot != null)
-		{
-			element.transform.parent = popRoot;
-		}
+		transforms.Push(element.transform);
 	}
 }
