@@ -15,7 +15,7 @@ public class MainMenuManager : MonoBehaviour
 
 	private Dictionary<string, MenuManager> menus;
 	private readonly List<MenuManager> activeMenus = new List<MenuManager>();
-	private readonly Dictionary<int, Vector3> lastPositions = new Dictionary<int, Vector3>();
+	private readonly Dictionary<int, Vector2> lastPositions = new Dictionary<int, Vector2>();
 
 	public static MainMenuManager Instance
 	{
@@ -189,7 +189,7 @@ public class MainMenuManager : MonoBehaviour
 			e.Type = type;
 			e.Id = press.id;
 			e.WorldPosition = MenuCamera.ScreenToWorldPoint(new Vector3(press.position.x, press.position.y, -MenuCamera.transform.position.z));
-			Vector3 last;
+			Vector2 last;
 			if(type != MenuEventType.Press && lastPositions.TryGetValue(press.id, out last))
 			{
 				e.DX = press.position.x - last.x;
