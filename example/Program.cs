@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// The start: builds what the game's scene held, opens the main menu as the game does, then turns each
-/// typed line into input and runs frames between them. What the game logs goes to standard output.
+/// typed line into input and runs frames between them; at the end the player leaves the game. What the game logs
+/// goes to standard output.
 /// </summary>
 public static class Program
 {
@@ -26,5 +27,6 @@ public static class Program
 				Console.Write(Commands.Execute(line));
 			}
 		}
+		Host.Pause(true);
 	}
 }

@@ -61,4 +61,17 @@ public class ProcedurallyAnimatedButton : MenuElement
 			SendSpecialEvent(BUTTON_HELD);
 		}
 	}
+
+	/// <summary>
+	/// Switched off while held, it lets go (no click) and takes its released look.
+	/// </summary>
+	public void OnDisable()
+	{
+		if(isPressed)
+		{
+			isPressed = false;
+			transform.localScale = releasedScale;
+			OnSpecialEvent(BUTTON_RELEASED);
+		}
+	}
 }

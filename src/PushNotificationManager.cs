@@ -34,6 +34,17 @@ public class PushNotificationManager : MonoBehaviour
 		plugin.Init();
 	}
 
+	/// <summary>
+	/// The player leaves the game: the come-back notifications are scheduled anew.
+	/// </summary>
+	private void OnApplicationPause(bool paused)
+	{
+		if(paused)
+		{
+			MainMenu.ScheduleRetentionPushNotifications();
+		}
+	}
+
 	public void ScheduleLocalNotification(DateTime time, string title, string message, IDictionary payload, LocalNotifGroup group = LocalNotifGroup.DontGroup)
 	{
 		plugin.ScheduleLocalNotification(time, title, message, payload, group);

@@ -96,9 +96,10 @@ public class ServerScheduler : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Once synchronized, runs the due tasks in the order they were added.
+	/// Once synchronized, runs the due tasks in the order they were added, after the frame's Updates,
+	/// so what watches the time sees it come first.
 	/// </summary>
-	private void Update()
+	private void LateUpdate()
 	{
 		if(!synchronized)
 		{

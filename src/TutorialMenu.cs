@@ -201,8 +201,7 @@ new TutorialPageData() { TitleTextID = 10, DescriptionTextID = 49, GirlID = 4, H
 			GameObject.Destroy(cheeseMesh);
 		}
 
-		// The title is set to "page" plus the number rather than taken from TitleTextID.
-		TitleText.text = "page" + pageNumber;
+		TitleText.text = LanguageManager.Instance.Text[pages[pageNumber].TitleTextID];
 
 		DescriptionText.text = LanguageManager.Instance.Text[pages[pageNumber].DescriptionTextID];
 

@@ -137,9 +137,11 @@ public class GameTests : EngineTest
 	{
 		GameScene.Build();
 		Commands.Wait(1f);
+		Assert.Equal("How to play", Text("TutorialTitleText"));
 		Tap("RightArrow");
 		Tap("RightArrow");
 		Assert.Equal("Tutorial page 3", Text("TutorialDescriptionText"));
+		Assert.Equal("How to play", Text("TutorialTitleText"));
 		Tap("LeftArrow");
 		Assert.Equal("Tutorial page 2", Text("TutorialDescriptionText"));
 		Commands.Back();
@@ -285,7 +287,26 @@ public class GameTests : EngineTest
 	}
 
 	[Fact]
-	public void TheShopScrollsBuysNothingUnpaidAndCloses()
+	public void OutOfLivesStartsAGameWithTheNextLifeWhenItComes()
+	{
+		StartAfterTutorial();
+		while(UserInterface.Instance.Lifes.GetLifes() > 0)
+		{
+			UserInterface.Instance.Lifes.OnGameStarted();
+			UserInterface.Instance.Lifes.OnGameFinished();
+		}
+		UserPlayerPrefs.SetDateTime("nrt", ServerScheduler.Instance.GetSynchronizedTime().AddSeconds(3));
+		Restart();
+		Tap("PlayButton");
+		Assert.Equal("OutOfLifeMenu", Top);
+		Commands.Wait(4f);
+		Assert.Equal("GameMenu", Top);
+		UserInterface.Instance.Lifes.OnGameFinished();
+		Assert.Equal(0, UserInterface.Instance.Lifes.GetLifes());
+	}
+
+	[Fact]
+	public void TheShopScrollsAnArrowHiddenWhileHeldLetsGoBuysNothingUnpaidAndCloses()
 	{
 		StartAfterTutorial();
 		Tap("ShopButton");
@@ -304,6 +325,16 @@ public class GameTests : EngineTest
 		Assert.True(dragged > 0f);
 		Tap("TopArrow");
 		Assert.True(table.Position.y < dragged);
+		Button bottom = GameObject.Find("BottomArrow").GetComponent<Button>();
+		Host.TouchDown(0, MainMenuManager.Instance.MenuCamera.WorldToScreenPoint(bottom.transform.position + new Vector3(bottom.TouchBoxX, bottom.TouchBoxY, 0f)));
+		Commands.Wait(5f);
+		Assert.False(bottom.gameObject.activeSelf);
+		Host.TouchUp(0);
+		Tap("ShopCloseButton");
+		Tap("ShopButton");
+		Tap("TopArrow");
+		Commands.Wait(1f);
+		Assert.True(table.Position.y < table.MaxPosition.y);
 		int continues = UserInterface.Instance.Continues;
 		Assert.Contains("canceled", CaptureLog(delegate { Tap("BuyContinues"); }));
 		Assert.Equal(continues, UserInterface.Instance.Continues);
@@ -377,6 +408,18 @@ public class GameTests : EngineTest
 		Commands.Back();
 		Tap("YesButton");
 		Assert.True(Application.QuitRequested);
+	}
+
+	[Fact]
+	public void LeavingTheGameSchedulesTheComeBackNotificationsOnce()
+	{
+		LocalNotificationsPlugin.Scheduled.Clear();
+		Console.SetIn(new System.IO.StringReader("quit\n"));
+		Program.Main();
+		Host.Reset();
+		Console.SetIn(new System.IO.StringReader(""));
+		Program.Main();
+		Assert.Equal(new[] { 3, 7, 14 }, LocalNotificationsPlugin.Scheduled.ConvertAll(delegate(LocalNotificationsPlugin.Notification n) { return (int)Math.Round((n.Time - DateTime.Now).TotalDays); }));
 	}
 
 	[Fact]
