@@ -1355,14 +1355,14 @@ public class DynamicTable : MenuElement, DynamicTableListener
     }
 
     /// <summary>
-    /// Rows from rowIndex onward are re-laid. Their centres move from rowIndex + 1, as ShiftRows
-    /// does.
+    /// The inserted row's own centre is computed during insertion. Only the rows after it are
+    /// pushed down by its full span.
     /// </summary>
     public void InsertRow(int rowIndex, RowData rowData)
     {
         float delta = rowData.TopPadding + rowData.Height + rowData.BottomPadding;
         InsertRowToInternalArrays(rowIndex, rowData);
-        ShiftRows(rowIndex, delta);
+        ShiftRows(rowIndex + 1, delta);
         InitializeScrollBarX();
         InitializeScrollBarY();
         UpdateToCurrentPosition(true);
@@ -1392,13 +1392,7 @@ public class DynamicTable : MenuElement, DynamicTableListener
         for (int i = 0; i < ColumnsCount; ++i)
             ReleaseElement(i, rowIndex);
         RemoveRowFromInternalArrays(rowIndex);
-        // ShiftRows never moves the centre of the index it is given. For index 0, the new first
-        // row is moved up here by the removed span.
-        if (rowIndex == 0 && RowsCount > 0)
-            rowsPosition[0] += delta;
-        // Starting one row earlier lets ShiftRows move every row from rowIndex onward, since it
-        // changes centres only after its first index.
-        ShiftRows(Math.Max(0, rowIndex - 1), -delta);
+        ShiftRows(rowIndex, -delta);
         InitializeScrollBarX();
         InitializeScrollBarY();
         UpdateToCurrentPosition(true);
@@ -2304,7 +2298,7 @@ public class DynamicTable : MenuElement, DynamicTableListener
     private void UpdateRowPadding(int rowIndex, float oldTopPadding, float oldBottomPadding, float topPadding, float bottomPadding)
     {
         float delta = (bottomPadding - oldBottomPadding) + (topPadding - oldTopPadding);
-        ShiftRows(rowIndex, delta);
+        ShiftRows(rowIndex + 1, delta);
         rowsPosition[rowIndex] -= topPadding - oldTopPadding;
         UpdateElementsLocalPositionsForRow(rowIndex);
     }
@@ -2361,9 +2355,7 @@ public class DynamicTable : MenuElement, DynamicTableListener
     /// <param name="delta"></param>
     private void ShiftRows(int firstRowIndex, float delta)
     {
-        // Centres change only after firstRowIndex, but elements are re-laid from firstRowIndex
-        // itself. Callers pass the index whose own elements must move.
-        for (int i = firstRowIndex + 1; i < RowsCount; ++i)
+        for (int i = firstRowIndex; i < RowsCount; ++i)
             rowsPosition[i] -= delta;
         for (int i = firstRowIndex; i < RowsCount; ++i)
             UpdateElementsLocalPositionsForRow(i);
@@ -2556,7 +2548,7 @@ public class DynamicTable : MenuElement, DynamicTableListener
     private int GetFirstRowOnRelativePosition(float y)
     {
         for (int i = 0; i < RowsCount; ++i)
-            if (-rowsPosition[i] + 0.5f * rows[i].Height + rows[i].TopPadding >= y)
+            if (-rowsPosition[i] + 0.5f * rows[i].Height + rows[i].BottomPadding >= y)
                 return i;
 
         return RowsCount - 1;
@@ -2655,7 +2647,7 @@ public class DynamicTable : MenuElement, DynamicTableListener
 
         newRows[rowIndex] = rowData;
         if (rowIndex == 0)
-            newRowsPosition[rowIndex] = rowData.TopPadding - 0.5f * rowData.Height;
+            newRowsPosition[rowIndex] = -rowData.TopPadding - 0.5f * rowData.Height;
         else
             newRowsPosition[rowIndex] = (rowsPosition[rowIndex - 1] - 0.5f * rows[rowIndex - 1].Height - rows[rowIndex - 1].BottomPadding) - rowData.TopPadding - 0.5f * rowData.Height;
 

@@ -67,16 +67,16 @@ public static class DynamicTableHelper
 
 	public static void OnElementsManagedAnchorAtElementHorizontal(DynamicTable table)
 	{
-		Vector2 minPosition = -table.GetCellPosition(table.ColumnsCount, 0);
+		Vector2 minPosition = -table.GetCellPosition(table.ColumnsCount - 1, 0);
 		Vector2 minPositionCorrect = table.MinPositionCorrect;
 		table.MinPositionCorrect = Vector2.zero;
-		minPositionCorrect.x = minPosition.y - table.MinPosition.x;
+		minPositionCorrect.x = minPosition.x - table.MinPosition.x;
 		table.MinPositionCorrect = minPositionCorrect;
 
 		Vector2 maxPosition = table.GetCellPosition(table.ColumnsCount - 1, 0);
 		Vector2 maxPositionCorrect = table.MaxPositionCorrect;
 		table.MaxPositionCorrect = Vector2.zero;
-		maxPositionCorrect.x = maxPosition.y - table.MaxPosition.x;
+		maxPositionCorrect.x = maxPosition.x - table.MaxPosition.x;
 		table.MaxPositionCorrect = maxPositionCorrect;
 	}
 

@@ -76,12 +76,7 @@ public class PropertySaver<T> where T : Component
         for(int i=0;i<properties.Count;i++)
         {
             var val = getters[i](source, properties[i]);
-            // A null value is not stored, so Load skips that property. A parent of null is
-            // therefore never restored.
-            if (val != null)
-            {
-                values.SetValue(properties[i], val);
-            }
+            values.SetValue(properties[i], val);
         }
     }
 

@@ -72,9 +72,7 @@ public class Slider : MenuElement
         }
         set
         {
-            // The setter does not clamp, so an input outside 0..1 puts the value outside the
-            // range.
-            Value = minValue + value * (maxValue - minValue);
+            Value = minValue + Mathf.Clamp(value, 0f, 1f) * (maxValue - minValue);
         }
     }
 

@@ -213,6 +213,24 @@ public class DynamicTableTests : EngineTest
 	}
 
 	[Fact]
+	public void RowsSetOneByOneAndAPaddedFirstRowStackDownAndItsBottomPaddingIsPartOfIt()
+	{
+		Start();
+		table.InitializeRegularGrid(1, 2, 1f, 1f);
+		AssertNear(1.5f, table.GetCellPosition(0, 1).y);
+		// Padding 0.5 above and 1 below: the new first row spans 0..2.5, centred at 1.
+		var first = new DynamicTable.RowData(1f);
+		first.TopPadding = 0.5f;
+		first.BottomPadding = 1f;
+		table.InsertRow(0, first);
+		AssertNear(1f, table.GetCellPosition(0, 0).y);
+		int column, row;
+		bool inside;
+		table.GetNearestCell(new Vector3(-1.5f, 2f - 2.2f, 0f), out column, out row, out inside);
+		Assert.Equal(0, row);
+	}
+
+	[Fact]
 	public void ListenersHearPositionChangesAndElementsComingAndGoingAndTheTouchBoxIsTheWindow()
 	{
 		Start();
@@ -263,6 +281,20 @@ public class DynamicTableTests : EngineTest
 		AssertNear(0.64f, pictures[3].localScale.x);
 		AssertNear(0.04f, pictures[3].localPosition.z);
 		Assert.Equal(1, swipes);
+	}
+
+	[Fact]
+	public void HorizontalAnchorHelperLetsTheTableScrollToItsLastColumnAndRestOnOne()
+	{
+		Start();
+		table.Listeners.OnElementsManaged += DynamicTableHelper.OnElementsManagedAnchorAtElementHorizontal;
+		table.SetTargetPositionConstraint(DynamicTableHelper.GenerateConstraintPositionAnchorAtElementHorizontal(null));
+		DynamicTableHelper.FillHorizontalWithObjects(table, new[] { Box("A", 1f, 1f), Box("B", 1f, 1f), Box("C", 1f, 1f), Box("D", 1f, 1f), Box("E", 1f, 1f) });
+		// Columns centred at 0.5 to 4.5; dragged 3.3 to the left, it settles on the column under 3.3.
+		Drag(-110f, 0f, 3, 10);
+		Host.TouchUp(0);
+		Frames(20);
+		AssertNear(3.5f, table.Position.x);
 	}
 
 	[Fact]

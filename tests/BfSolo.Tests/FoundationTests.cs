@@ -127,6 +127,11 @@ public class FoundationTests : EngineTest
 		Assert.Same(parent, t.parent);
 		Assert.Equal(new Vector3(1f, 2f, 3f), t.position);
 		Assert.Equal(new Vector3(2f, 2f, 2f), t.localScale);
+		t.parent = null;
+		saved.Save(t);
+		t.parent = other;
+		saved.Load();
+		Assert.Null(t.parent);
 	}
 
 	[Fact]

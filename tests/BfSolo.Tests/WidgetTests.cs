@@ -127,6 +127,8 @@ public class WidgetTests : EngineTest
 		Assert.Equal(7.25f, slider.Value, 3);
 		Assert.Equal("7", slider.Text.Text);
 		Assert.True((new Vector3(0.9f, 0f, -1f) - slider.Marker.transform.position).magnitude < 1e-3f);
+		slider.TrySetMarkerOnWorldPosition(new Vector3(5f, 0f, 0f));
+		Assert.Equal(10f, slider.Value);
 	}
 
 	[Fact]
