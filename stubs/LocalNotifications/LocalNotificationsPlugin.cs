@@ -18,7 +18,7 @@ public class LocalNotificationsPlugin : IPushNotificationPlugin
 	}
 
 	/// <summary>
-	/// Kept by the device, so they outlive the game's process.
+	/// Kept in memory only (static lists): a Host.Reset leaves them, the process's end loses them.
 	/// </summary>
 	public static readonly List<Notification> Scheduled = new List<Notification>();
 	public static readonly List<Notification> Cancelled = new List<Notification>();

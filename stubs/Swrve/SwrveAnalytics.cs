@@ -1,5 +1,5 @@
-// Stand-in for the Swrve analytics SDK: records and logs each event with its payload and the user
-// properties; it serves no remote resources.
+// Stand-in for the Swrve analytics SDK: records and logs each event with its payload and logs user
+// property updates; it serves no remote resources.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,8 +9,6 @@ public static class SwrveAnalytics
 	/// Each event as its name followed by its payload's "key=value" pairs, in the order sent.
 	/// </summary>
 	public static readonly List<string> Events = new List<string>();
-
-	public static readonly Dictionary<string, string> UserProperties = new Dictionary<string, string>();
 
 	public static void NamedEvent(string name, Dictionary<string, string> payload)
 	{
@@ -28,10 +26,6 @@ public static class SwrveAnalytics
 
 	public static void UserUpdate(Dictionary<string, string> properties)
 	{
-		foreach(KeyValuePair<string, string> pair in properties)
-		{
-			UserProperties[pair.Key] = pair.Value;
-		}
 		Debug.Log("Swrve: user properties updated");
 	}
 

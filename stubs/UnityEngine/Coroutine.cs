@@ -28,11 +28,6 @@ namespace UnityEngine
 			get { return done; }
 		}
 
-		internal void Stop()
-		{
-			done = true;
-		}
-
 		internal void Step()
 		{
 			if(done || lastFrame == Time.frameCount)

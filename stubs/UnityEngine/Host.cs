@@ -230,25 +230,6 @@ namespace UnityEngine
 			return c;
 		}
 
-		internal static void StopCoroutine(Coroutine routine)
-		{
-			if(routine != null)
-			{
-				routine.Stop();
-			}
-		}
-
-		internal static void StopCoroutines(MonoBehaviour owner)
-		{
-			foreach(Coroutine c in coroutines)
-			{
-				if(c.Owner == owner)
-				{
-					c.Stop();
-				}
-			}
-		}
-
 		/// <summary>
 		/// The next frame's OnGUI sees one click on the IMGUI button or toggle with this label.
 		/// </summary>

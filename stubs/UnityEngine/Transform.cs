@@ -174,11 +174,6 @@ namespace UnityEngine
 			get { return rotation * Vector3.forward; }
 		}
 
-		public Vector3 TransformPoint(Vector3 point)
-		{
-			return localToWorldMatrix.MultiplyPoint3x4(point);
-		}
-
 		public Vector3 InverseTransformPoint(Vector3 point)
 		{
 			return worldToLocalMatrix.MultiplyPoint3x4(point);

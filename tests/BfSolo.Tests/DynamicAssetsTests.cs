@@ -194,7 +194,7 @@ public class DynamicAssetsTests : EngineTest
 		Texture2D a = TexturePool.Pop(3, 5, true);
 		Assert.Equal(TextureFormat.ARGB32, a.format);
 		TexturePool.Push(a);
-		Assert.NotSame(a, TexturePool.Pop(3, 5, false));
+		Assert.Equal(TextureFormat.RGB565, TexturePool.Pop(3, 5, false).format);
 		Texture2D mipmapped = TexturePool.Pop(3, 5, true, true);
 		Assert.NotSame(a, mipmapped);
 		TexturePool.Push(mipmapped);

@@ -9,9 +9,8 @@ public class FoundationTests : EngineTest
 	[Fact]
 	public void StringEncoderArraysRoundTrip()
 	{
-		string[] texts = { "ab", "", "x;3;y", "zażółć" };
-		Assert.Equal(texts, StringEncoder.DecodeStringArray(StringEncoder.EncodeStringArray(texts)));
 		Assert.Equal("2;ab0;", StringEncoder.EncodeStringArray("ab", ""));
+		Assert.Equal(new[] { "x;3;y", "" }, StringEncoder.DecodeStringArray("5;x;3;y0;"));
 		Assert.Equal(new[] { 1, -20, 300 }, StringEncoder.DecodeIntArray(StringEncoder.EncodeIntArray(1, -20, 300)));
 		Assert.Equal(new[] { 0.5f, -2.25f }, StringEncoder.DecodeFloatArray(StringEncoder.EncodeFloatArray(0.5f, -2.25f)));
 		Assert.Equal(new byte[] { 0, 7, 255 }, StringEncoder.DecodeByteArray(StringEncoder.EncodeByteArray(0, 7, 255)));

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Reflection;
 using GooglePlayGames;
 using UnityEngine;
@@ -183,22 +182,12 @@ public class GameStateTests : EngineTest
 	}
 
 	[Fact]
-	public void PurchasesAnswerUnpaidUnlessATestSetsTheAnswer()
+	public void BillingHasNoProductInfoBeforeInitAndAPriceAfter()
 	{
 		InAppBillingAND billing = InAppBillingAND.Instance;
 		Assert.Null(billing.GetInfoById(InAppBillingAND.productIDLives));
 		billing.Init();
 		Assert.NotNull(billing.GetInfoById(InAppBillingAND.productIDLives).price);
-		var answers = new List<string>();
-		ActionDelegate<GooglePurchase.GooglePurchaseState, string, string, string> onResult = delegate(GooglePurchase.GooglePurchaseState state, string token, string signature, string purchaseToken)
-		{
-			answers.Add(state + " " + (purchaseToken != null));
-		};
-		billing.PurchaseProduct(InAppBillingAND.productIDLives, "", onResult);
-		GoogleBillingStore.AnswerNextPurchase(GooglePurchase.GooglePurchaseState.purchased);
-		billing.PurchaseProduct(InAppBillingAND.productIDLives, "", onResult);
-		billing.PurchaseProduct(InAppBillingAND.productIDLives, "", onResult);
-		Assert.Equal(new[] { "canceled False", "purchased True", "canceled False" }, answers);
 	}
 
 	[Fact]

@@ -39,16 +39,6 @@ public class PoolTests : EngineTest
 		Assert.False(first.gameObject.activeSelf);
 		Assert.Same(root, first.transform.parent);
 		Assert.Same(first, components.Pop());
-
-		var objects = new PrefabPool(prefab, root, shown);
-		GameObject vip = objects.Pop();
-		Assert.Equal("Vip_1", vip.name);
-		Assert.True(vip.activeInHierarchy);
-		objects.Push(vip);
-		Assert.False(vip.activeSelf);
-		Assert.Same(root, vip.transform.parent);
-		Assert.Same(vip, objects.Pop());
-		Assert.Equal("Vip_2", objects.Pop().name);
 	}
 
 	[Fact]

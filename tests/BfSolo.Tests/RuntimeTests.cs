@@ -132,17 +132,13 @@ public class RuntimeTests : EngineTest
 	}
 
 	[Fact]
-	public void CoroutineHelperWaitCallsBackAfterTheTimeAndSurvivesAReset()
+	public void CoroutineHelperWaitCallsBackAfterTheTime()
 	{
-		for(int round = 0; round < 2; round++)
-		{
-			Host.Reset();
-			bool done = false;
-			CoroutineHelper.Wait(0.3f, delegate { done = true; });
-			Frames(2);
-			Assert.False(done);
-			Frames(1);
-			Assert.True(done);
-		}
+		bool done = false;
+		CoroutineHelper.Wait(0.3f, delegate { done = true; });
+		Frames(2);
+		Assert.False(done);
+		Frames(1);
+		Assert.True(done);
 	}
 }

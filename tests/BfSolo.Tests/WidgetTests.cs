@@ -246,7 +246,7 @@ public class WidgetTests : EngineTest
 	}
 
 	[Fact]
-	public void PoolsGiveBackATextureOfTheSameSizeAndFormat()
+	public void RenderTexturePoolGivesBackATextureOfTheSameSizeAndFormat()
 	{
 		RenderTexture a = RenderTexturePool.Pop(61, 29, true);
 		Assert.Equal(RenderTextureFormat.ARGB4444, a.format);
@@ -259,11 +259,5 @@ public class WidgetTests : EngineTest
 		RenderTexturePool.PushAndDestroy(b);
 		Assert.True(b == null);
 		Assert.Equal(idle, RenderTexturePool.Count);
-
-		Texture2D t = TexturePool.Pop(61, 29, true);
-		Assert.Equal(TextureFormat.ARGB32, t.format);
-		TexturePool.Push(t);
-		Assert.Same(t, TexturePool.Pop(61, 29, true));
-		Assert.Equal(TextureFormat.RGB565, TexturePool.Pop(61, 29, false).format);
 	}
 }
