@@ -41,8 +41,7 @@ public static class Commands
 	}
 
 	/// <summary>
-	/// A touch at the object's screen position: the centre of its touch box for a menu element, else its
-	/// position; grid cells are seen through the game camera, everything else through the menu camera.
+	/// A touch at the object's screen position.
 	/// </summary>
 	public static bool Tap(string name)
 	{
@@ -51,6 +50,16 @@ public static class Commands
 		{
 			return false;
 		}
+		Press(ScreenPoint(target));
+		return true;
+	}
+
+	/// <summary>
+	/// The centre of its touch box for a menu element, else its position; grid cells are seen through the
+	/// game camera, everything else through the menu camera.
+	/// </summary>
+	public static Vector2 ScreenPoint(GameObject target)
+	{
 		Vector3 world = target.transform.position;
 		MenuElement element = target.GetComponent<MenuElement>();
 		if(element != null)
@@ -58,8 +67,7 @@ public static class Commands
 			world += new Vector3(element.TouchBoxX, element.TouchBoxY, 0f);
 		}
 		Camera camera = target.GetComponentInParent<GameGrid>() != null ? GameMenu.Instance.GameCamera : MainMenuManager.Instance.MenuCamera;
-		Press(camera.WorldToScreenPoint(world));
-		return true;
+		return camera.WorldToScreenPoint(world);
 	}
 
 	public static void Press(Vector2 screen)

@@ -103,6 +103,15 @@ public class GameTests : EngineTest
 		}
 	}
 
+	private static void SpendAllLives()
+	{
+		while(UserInterface.Instance.Lifes.GetLifes() > 0)
+		{
+			UserInterface.Instance.Lifes.OnGameStarted();
+			UserInterface.Instance.Lifes.OnGameFinished();
+		}
+	}
+
 	/// <summary>
 	/// The continue offer's Close appears after three seconds.
 	/// </summary>
@@ -198,11 +207,7 @@ public class GameTests : EngineTest
 		Assert.Equal("Time is up!", Text("LooseReasonText"));
 
 		UserInterface.Instance.Lifes.OnGameFinished();
-		while(UserInterface.Instance.Lifes.GetLifes() > 0)
-		{
-			UserInterface.Instance.Lifes.OnGameStarted();
-			UserInterface.Instance.Lifes.OnGameFinished();
-		}
+		SpendAllLives();
 		Restart();
 		Tap("PlayButton");
 		Assert.Equal("OutOfLifeMenu", Top);
@@ -267,11 +272,7 @@ public class GameTests : EngineTest
 	public void OutOfLivesCountsDownBuysUnpaidAndItsVideoStartsAGame()
 	{
 		StartAfterTutorial();
-		while(UserInterface.Instance.Lifes.GetLifes() > 0)
-		{
-			UserInterface.Instance.Lifes.OnGameStarted();
-			UserInterface.Instance.Lifes.OnGameFinished();
-		}
+		SpendAllLives();
 		Tap("PlayButton");
 		Assert.Equal("OutOfLifeMenu", Top);
 		string countdown = Text("LifeTimerText");
@@ -290,11 +291,7 @@ public class GameTests : EngineTest
 	public void OutOfLivesStartsAGameWithTheNextLifeWhenItComes()
 	{
 		StartAfterTutorial();
-		while(UserInterface.Instance.Lifes.GetLifes() > 0)
-		{
-			UserInterface.Instance.Lifes.OnGameStarted();
-			UserInterface.Instance.Lifes.OnGameFinished();
-		}
+		SpendAllLives();
 		UserPlayerPrefs.SetDateTime("nrt", ServerScheduler.Instance.GetSynchronizedTime().AddSeconds(3));
 		Restart();
 		Tap("PlayButton");
@@ -325,10 +322,10 @@ public class GameTests : EngineTest
 		Assert.True(dragged > 0f);
 		Tap("TopArrow");
 		Assert.True(table.Position.y < dragged);
-		Button bottom = GameObject.Find("BottomArrow").GetComponent<Button>();
-		Host.TouchDown(0, MainMenuManager.Instance.MenuCamera.WorldToScreenPoint(bottom.transform.position + new Vector3(bottom.TouchBoxX, bottom.TouchBoxY, 0f)));
+		GameObject bottom = GameObject.Find("BottomArrow");
+		Host.TouchDown(0, Commands.ScreenPoint(bottom));
 		Commands.Wait(5f);
-		Assert.False(bottom.gameObject.activeSelf);
+		Assert.False(bottom.activeSelf);
 		Host.TouchUp(0);
 		Tap("ShopCloseButton");
 		Tap("ShopButton");
