@@ -93,7 +93,7 @@ public class AchievementManager {
 		new Achievement(){ Action = ActionType.AnchorUsed, IdAndroid = "CgkIwKL_pOsCEAIQDQ", IdiOS = "com.oblenex.warshipsolo.achievement.07", TargetValue = 3 }, 
 		new Achievement(){ Action = ActionType.AnchorUsed, IdAndroid = "CgkIwKL_pOsCEAIQDg", IdiOS = "com.oblenex.warshipsolo.achievement.08", TargetValue = 10 }, 
 		new Achievement(){ Action = ActionType.AnchorUsed, IdAndroid = "CgkIwKL_pOsCEAIQDw", IdiOS = "com.oblenex.warshipsolo.achievement.09", TargetValue = 25 }, 
-		new Achievement(){ Action = ActionType.AnchorUsed, IdAndroid = "CgkIwKL_pOsCEAIQDA", IdiOS = "com.oblenex.warshipsolo.achievement.10", TargetValue = 50 }, 
+		new Achievement(){ Action = ActionType.AnchorUsed, IdAndroid = null, IdiOS = "com.oblenex.warshipsolo.achievement.10", TargetValue = 50 }, 
 		
 		new Achievement(){ Action = ActionType.TitleTapped, IdAndroid = "CgkIwKL_pOsCEAIQBQ", IdiOS = "com.oblenex.warshipsolo.achievement.11", TargetValue = 1 }, 
 		

@@ -117,6 +117,10 @@ public class LifeCounter {
 		if (fullLifesCount >= BalanceInterface.Instance.GetBalance().LivesMaxAmount) {
 			nextLifeRefreshTime = null;
 		} else {
+			if (nextLifeRefreshTime == null) {
+				// Below the maximum with no refill running yet (e.g. the start amount is below it): one starts now.
+				nextLifeRefreshTime = ServerScheduler.Instance.GetSynchronizedTime().AddSeconds(BalanceInterface.Instance.GetBalance().LivesRegenTime);
+			}
 			// Reschedules itself for the next refill so lives keep coming while the app runs.
 			ServerScheduler.Instance.AddTask("refresh_life", nextLifeRefreshTime.Value, delegate {
 				Update(true);

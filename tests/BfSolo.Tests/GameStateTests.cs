@@ -97,6 +97,18 @@ public class GameStateTests : EngineTest
 	}
 
 	[Fact]
+	public void LivesStartingBelowTheMaximumComeBackAfterAGame()
+	{
+		BalanceInterface.Instance.GetBalance().LivesStartAmount = 3;
+		LifeCounter lifes = UserInterface.Instance.Lifes;
+		lifes.OnGameStarted();
+		lifes.OnGameFinished();
+		Assert.Equal(2, lifes.GetLifes());
+		Host.RunSeconds(610f, 10f);
+		Assert.Equal(3, lifes.GetLifes());
+	}
+
+	[Fact]
 	public void VideoAdLimitsCountPerDayAndVipTimeAddsUp()
 	{
 		UserInterface profile = UserInterface.Instance;

@@ -425,6 +425,7 @@ public class GameTests : EngineTest
 		StartAfterTutorial();
 		string log = CaptureLog(delegate { AchievementManager.Instance.NotifyAction(AchievementManager.ActionType.AnchorUsed, 2); });
 		Assert.Contains("Social: progress 66 reported to CgkIwKL_pOsCEAIQDQ", log);
+		Assert.DoesNotContain("CgkIwKL_pOsCEAIQDA", log);
 		AchievementManager.Instance.NotifyAction(AchievementManager.ActionType.ShipSunk, 5);
 		AchievementManager.Instance.ResetValues(AchievementManager.ResetPolicy.BeforeGame);
 		log = CaptureLog(delegate { AchievementManager.Instance.NotifyAction(AchievementManager.ActionType.ShipSunk); });
