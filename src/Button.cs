@@ -106,6 +106,7 @@ public class Button : ProcedurallyAnimatedButton
 		{
 			renderer.color = color;
 			button.SetActive(visible);
+			return;
 		}
 		button.SetActive(true);
 		float num = ((!visible) ? 0f : 1f);

@@ -150,9 +150,9 @@ public class GameMenu : BfSoloMenu
                 if (UserInterface.Instance.TimeFreezers > 0)
                 {
                     TimerFreezerButton.SetState(Button.State.Normal);
-
-                    SwrveManager.ReportEvent(SwrveManager.Events.GameplaySlowUse, new Dictionary<string, string> { { "level", session.GetMissionNumber().ToString() } });
                 }
+
+                SwrveManager.ReportEvent(SwrveManager.Events.GameplaySlowUse, new Dictionary<string, string> { { "level", session.GetMissionNumber().ToString() } });
             });
 		}
     }

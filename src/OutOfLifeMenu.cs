@@ -18,7 +18,7 @@ public class OutOfLifeMenu : BfSoloMenu
 
 	public static void Show()
 	{
-		MainMenuManager.Instance.AddActiveMenu("ContinueMenu");
+		MainMenuManager.Instance.AddActiveMenu("OutOfLifeMenu");
 	}		
 	
 	public void Update()

@@ -264,9 +264,9 @@ public class Summary : BfSoloMenu
 			// The three slots show the player above, the local player, and the player below.
 			// Example: idx 0 hides slot 0 and shows indexes 0 and 1.
 			int scoreIndex = idx + i - 1;
-			// Also hides every slot when the local user is missing from the scores (idx -1) or idx
-			// is out of range of users.
-			if (scoreIndex < 0 || scoreIndex >= scores.Length || idx < 0 || idx >= users.Length)
+			// Also hides every slot when the local user is missing from the scores (idx -1), and a
+			// slot whose score has no loaded profile.
+			if (scoreIndex < 0 || scoreIndex >= scores.Length || idx < 0 || Array.Find(users, u => u.id == scores[scoreIndex].userID) == null)
 			{
 				Players[i].gameObject.SetActive(false);
 				continue;
@@ -276,7 +276,6 @@ public class Summary : BfSoloMenu
 				Players[i].gameObject.SetActive(true);
 			}
 			
-			// The user can be null if no loaded profile matches the score.
 			var user = Array.Find(users, u => u.id == scores[scoreIndex].userID);
 			Players[i].Init(userId, user, scores[scoreIndex]);
 		}

@@ -96,7 +96,8 @@ public static class TextHelper
 		}
 		
 		// Shortens one char at a time, measuring rendered width after each change. If nothing
-		// fits, the last text written ("x..." with one char) stays and true is still returned.
+		// fits, the last text written ("x..." with one char) stays and true is still returned;
+		// a text of three chars or fewer is left as it is and false returned.
 		for(int i=text.Length-3; i>0; i--)
 		{
 			setter(textObject, text.Substring(0, i) + "...");
@@ -106,7 +107,7 @@ public static class TextHelper
 			}
 		}
 				
-		return true;
+		return text.Length > 3;
 	}
 	
 	public static int maxLetters(tk2dTextMesh textObject, string text, float max, bool front)
