@@ -57,6 +57,11 @@ public class DynamicSprite : MonoBehaviour
 	public void OnDestroy()
 	{
 		ReleaseMesh();
+		Renderer renderer = GetComponent<Renderer>();
+		if (renderer != null)
+		{
+			Destroy(renderer.sharedMaterial);
+		}
 	}
 	
 	public void SetSprite(DynamicSpriteMultiatlas multiatlas, string spriteName)
@@ -155,5 +160,6 @@ public class DynamicSprite : MonoBehaviour
 		{
 			return;
 		}
+		Destroy(meshFilter.sharedMesh);
 	}
 }

@@ -128,20 +128,20 @@ public abstract class DynamicSpriteAtlas
 	/// <summary>Tworzy atlas na podstawie teksturek dodanych poprzez AddTexture(), atlas zawiera textury rozlokowane w obrębie jednej większej textury</summary>
     public bool Commit(TextureMemoryManagement oryginalMemoryManagement)
     {
-        // Commit rebuilds all sprite entries from the queued inputs, so entries from earlier
-        // builds are dropped.
-        textures.Clear();
         int targetWidth, targetHeight;
 
         bool possible;
         GetTargetTextureSize(orygialTextures, MaxTextureSize, out possible, out targetWidth, out targetHeight);
 
-        // On failure the target texture and the queued inputs are left untouched.
+        // On failure the target texture, its sprite entries and the queued inputs are left untouched.
         if (!possible)
         {
             return false;
         }
 
+        // Commit rebuilds all sprite entries from the queued inputs, so entries from earlier
+        // builds are dropped.
+        textures.Clear();
         ResizeTargetTexture(targetWidth, targetHeight);
         ClearTargetTexture();
         FillTargetTexture(targetTexture, orygialTextures, MaxTextureSize);

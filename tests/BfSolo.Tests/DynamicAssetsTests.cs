@@ -158,10 +158,17 @@ public class DynamicAssetsTests : EngineTest
 		Assert.Same(second.AtlasTexture, renderer.sharedMaterial.mainTexture);
 		AssertNear(new Vector2(0.02f, 0.01f), mesh.vertices[2]);
 
-		// Commit fails when the row is too wide and leaves the atlas texture alone.
+		// Commit fails when the row is too wide and leaves the atlas texture and its sprites alone.
 		atlas.MaxTextureSize = 8;
 		Assert.False(atlas.Commit(DynamicSpriteAtlas.TextureMemoryManagement.UnloadTextures));
 		Assert.Same(texture, atlas.AtlasTexture);
+		Assert.True(atlas.ContainsTexture("red"));
+
+		// A destroyed sprite takes its mesh and material with it.
+		Material material = renderer.sharedMaterial;
+		GameObject.DestroyImmediate(sprite.gameObject);
+		Host.RunFrame(0.02f);
+		Assert.True(mesh == null && material == null);
 	}
 
 	[Fact]
