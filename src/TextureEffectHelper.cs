@@ -58,5 +58,7 @@ public static class TextureEffectHelper
 		texture.ReadPixels(new Rect(0, 0, texture.width, texture.height), 0, 0);
 		// Resetting to null keeps later renders from reading or writing this target.
 		RenderTexture.active = null;
+		RenderTexturePool.Push(renderTex);
+		UnityEngine.Object.Destroy(renderPlane);
 	}
 }

@@ -111,10 +111,12 @@ public class ZipAndEffectTests : EngineTest
 		texture.SetPixel(1, 1, Color.red);
 		Texture2D source = texture;
 		RenderTexture target = null;
+		GameObject renderPlane = null;
 		TextureEffectHelper.AddEffectToTexture(ref texture,
 			delegate(RenderTexture tex, GameObject plane, Camera camera)
 			{
 				target = tex;
+				renderPlane = plane;
 				Assert.Equal(new object[] { 4, 2, RenderTextureFormat.ARGB32, false, tex }, new object[] { tex.width, tex.height, tex.format, tex.rendered, camera.targetTexture });
 				Assert.Equal(new Vector3(2f, 1f, 1f), plane.transform.localScale);
 				Assert.Same(source, plane.GetComponent<Renderer>().sharedMaterial.mainTexture);
@@ -124,5 +126,9 @@ public class ZipAndEffectTests : EngineTest
 		// The texture now holds what was rendered; the stand-in draws nothing, so it is blank.
 		Assert.Equal(new Color(0f, 0f, 0f, 0f), texture.GetPixel(1, 1));
 		Assert.Null(RenderTexture.active);
+		// The plane with its camera goes, and the render texture is back in its pool.
+		Host.RunFrame(0.02f);
+		Assert.True(renderPlane == null);
+		Assert.Same(target, RenderTexturePool.Pop(4, 2, RenderTextureFormat.ARGB32));
 	}
 }
