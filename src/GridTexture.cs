@@ -23,9 +23,11 @@ public class GridTexture : MonoBehaviour
 
 	public virtual void Recreate()
 	{
-		// Vertices are assigned before triangles and UVs so triangle indices and the UV count
+		// Cleared first so the old triangles cannot point past the vertices of a smaller grid;
+		// vertices are assigned before triangles and UVs so triangle indices and the UV count
 		// match the new vertex count when the grid grows.
 		Mesh mesh = GetMesh();
+		mesh.Clear();
 		mesh.vertices = CreateVertices();
 		mesh.SetTriangles(CreateTriangles(), 0);
 		mesh.uv = CreateUV();
@@ -212,7 +214,7 @@ public class GridTexture : MonoBehaviour
 		float cameraPixelWidth = camera2D.GetSize().x;
 
 		// Get texture information.
-		float textureWidth = GetComponent<Renderer>().material.mainTexture.width * Mathf.Abs(UVx[columnIndex + 1] - UVx[columnIndex]);
+		float textureWidth = GetComponent<Renderer>().sharedMaterial.mainTexture.width * Mathf.Abs(UVx[columnIndex + 1] - UVx[columnIndex]);
 
 		// Get where the edge of the texture is.
 		float textureScreenWidth = transform.lossyScale.x * ColumnWidths[columnIndex] * screenPixelWidth / cameraPixelWidth;
@@ -251,7 +253,7 @@ public class GridTexture : MonoBehaviour
 		float cameraPixelHeight = camera2D.GetSize().y;
 
 		// Get texture information.
-		float textureHeight = GetComponent<Renderer>().material.mainTexture.height * Mathf.Abs(UVy[rowIndex + 1] - UVy[rowIndex]);
+		float textureHeight = GetComponent<Renderer>().sharedMaterial.mainTexture.height * Mathf.Abs(UVy[rowIndex + 1] - UVy[rowIndex]);
 
 		// Get where the edge of the texture is.
 		float textureScreenHeight = transform.lossyScale.y * RowHeights[rowIndex] * screenPixelHeight / cameraPixelHeight;

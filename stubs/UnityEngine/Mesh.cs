@@ -9,6 +9,17 @@ namespace UnityEngine
 		public int[] triangles = new int[0];
 		public Bounds bounds;
 
+		/// <summary>
+		/// Empties the vertices, uv, colours and triangles.
+		/// </summary>
+		public void Clear()
+		{
+			vertices = new Vector3[0];
+			uv = new Vector2[0];
+			colors = new Color[0];
+			triangles = new int[0];
+		}
+
 		public void SetTriangles(int[] triangles, int submesh)
 		{
 			this.triangles = triangles;
