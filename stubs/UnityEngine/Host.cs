@@ -40,11 +40,13 @@ namespace UnityEngine
 			coroutines.RemoveAll(delegate(Coroutine c) { return c.IsDone; });
 			SendToLive(live, "LateUpdate");
 			SendToLive(live, "OnGUI");
-			foreach(Object o in destroyQueue.ToArray())
+			// A Destroy called from OnDestroy joins the queue and goes in the same pass, as in Unity.
+			while(destroyQueue.Count > 0)
 			{
+				Object o = destroyQueue[0];
+				destroyQueue.RemoveAt(0);
 				Object.DestroyImmediate(o);
 			}
-			destroyQueue.Clear();
 		}
 
 		/// <summary>

@@ -166,7 +166,7 @@ public class DynamicAssetsTests : EngineTest
 
 		// A destroyed sprite takes its mesh and material with it.
 		Material material = renderer.sharedMaterial;
-		GameObject.DestroyImmediate(sprite.gameObject);
+		GameObject.Destroy(sprite.gameObject);
 		Host.RunFrame(0.02f);
 		Assert.True(mesh == null && material == null);
 	}
