@@ -214,6 +214,7 @@ public abstract class RemoteFileBundledUnpacker
 			definitions.Add(definition);
 		}
 
+		this.isDuringAsyncUnpacking = true;
 		CoroutineHelper.StartCoroutine(this.UnpackAsync(definitions, status, getPath, onFinish, afterFileUnpack));
 	}
 
@@ -266,6 +267,7 @@ public abstract class RemoteFileBundledUnpacker
 				status.Result.Error = error;
 				status.Result.ErrorMessage = errorMessage;
 				status.Result.ErrorFile = allDefinitions[i].FileName;
+				this.isDuringAsyncUnpacking = false;
 
 				if (onFinish != null)
 				{
@@ -295,6 +297,7 @@ public abstract class RemoteFileBundledUnpacker
 			}
 		}
 
+		this.isDuringAsyncUnpacking = false;
 		if (onFinish != null)
 		{
 			onFinish();

@@ -5,5 +5,6 @@ public enum RemoteFileError
 	/// </summary>
 	NoError,
 	NoDiskSpace,
-	IllegalOperation
+	IllegalOperation,
+	DownloadFailed
 }

@@ -976,7 +976,7 @@ public class RemoteFileManager
 		debugData.CurrentDownloadProgress.Clear();
 		foreach (string fileName in debugData.CurrentDownloads.Keys)
 		{
-			debugData.CurrentDownloadProgress.SetValue(fileName, defaultDownloadQueue.GetDownloadProgress(fileName));
+			debugData.CurrentDownloadProgress.SetValue(fileName, allDownloadQueues[debugData.CurrentDownloads[fileName]].GetDownloadProgress(fileName));
 		}
 		return debugData;
 	}
@@ -1028,8 +1028,12 @@ public class RemoteFileManager
 
 	public float GetDownloadProgress(Predicate<RemoteFileDefinition> predicate)
 	{
-		var remainsFiles = new List<string>(defaultDownloadQueue.GetFilesInQueue());
-		remainsFiles.AddRange(defaultDownloadQueue.GetCurrentDownloads());
+		var remainsFiles = new List<string>();
+		for (int i = 0; i < allDownloadQueues.Count; ++i)
+		{
+			remainsFiles.AddRange(allDownloadQueues[i].GetFilesInQueue());
+			remainsFiles.AddRange(allDownloadQueues[i].GetCurrentDownloads());
+		}
 
 		long totalSize = 0;
 		long currentSize = 0;
@@ -1043,7 +1047,7 @@ public class RemoteFileManager
 			}
 
 			totalSize += definition.Size;
-			currentSize += (long) (defaultDownloadQueue.GetDownloadProgress(definition.FileName) * definition.Size);
+			currentSize += (long) (nameToFile[remainsFiles[i]].Queue.GetDownloadProgress(definition.FileName) * definition.Size);
 		}
 
 		if (totalSize == 0)

@@ -16,6 +16,7 @@ public class StandardRemoteFileDownloadQueue : RemoteFileDownloadQueue
         public RemoteFileDownloader Downloader;
         public RemoteFileDownloadAction Action;
         public float StartDownloadTime;
+        public bool Failed;
     }
 
     private int maxConcurrentDownloads;
@@ -33,7 +34,7 @@ public class StandardRemoteFileDownloadQueue : RemoteFileDownloadQueue
 
     /// <summary>
     /// Start of a rebuild. The queue is emptied and every running download is marked for cancel.
-    /// Files added again before EndModify are unmarked and keep running.
+    /// Files added again before EndModify are unmarked and keep running; failed ones start again.
     /// </summary>
     public override void StartModify()
     {
@@ -44,8 +45,8 @@ public class StandardRemoteFileDownloadQueue : RemoteFileDownloadQueue
     public override void AddFileToDownload(RemoteFileDefinition fileDefinition, RemoteFileDownloader downloader)
     {
         // A file that is already downloading is never queued twice. Re-adding it only keeps it
-        // alive through the current modify pass.
-        if (currentDownloads.ContainsKey(fileDefinition.FileName))
+        // alive through the current modify pass; a failed one is cancelled and queued again.
+        if (currentDownloads.ContainsKey(fileDefinition.FileName) && !currentDownloads[fileDefinition.FileName].Failed)
         {
             currentDownloadsToCancel.Remove(fileDefinition.FileName);
             return;
@@ -228,14 +229,17 @@ public class StandardRemoteFileDownloadQueue : RemoteFileDownloadQueue
         else
         {
             // A failed download stays in currentDownloads and keeps its slot until a
-            // StartModify/EndModify pass drops or keeps it.
+            // StartModify/EndModify pass drops it or, when the file is added again, starts it anew.
             var downloadData = currentDownloads[summary.FileName];
+            downloadData.Failed = true;
             
             var evt = new Event();
             evt.Type = EventType.DownloadFailed;
             evt.File = downloadData.FileDefinition;
             evt.DownloadTime = Time.realtimeSinceStartup - downloadData.StartDownloadTime;
             evt.Action = downloadData.Action;
+            evt.Error = summary.Error;
+            evt.ErrorMessage = summary.ErrorMessage;
 
             SendEvent(evt);
         }

@@ -65,9 +65,10 @@ public class WWWRemoteFileDownloadAction : RemoteFileDownloadAction {
         this.www = new WWW(url);
 
         yield return this.www;
+        if (this.www == null) yield break;
 
-        // A failure restarts DoDownload with the same callback, so onFinish only runs on success,
-        // and DownloadTime includes earlier failed attempts.
+        // A failure is reported to onFinish and restarts DoDownload with the same callback, so
+        // DownloadTime includes earlier failed attempts.
         if (this.www.isDone && string.IsNullOrEmpty(this.www.error)) {
             // Copy file to a accessible location
             this.tempFileName = FileHelper.GetUniqueFileName(Application.persistentDataPath);
@@ -108,8 +109,19 @@ public class WWWRemoteFileDownloadAction : RemoteFileDownloadAction {
             }
         }
         else {
-            // Retry
+            var summary = new RemoteFileDownloadSummary();
+            summary.FileName = this.fileDefinition.FileName;
+            summary.Error = RemoteFileError.DownloadFailed;
+            summary.ErrorMessage = this.www.error;
+            this.www.Dispose();
+
+            // Retry; the failure is reported once the next attempt has started, so a callback that
+            // cancels this action cancels that attempt.
             CoroutineHelper.StartCoroutine(DoDownload(onFinish));
+
+            if (onFinish != null) {
+                onFinish(summary);
+            }
         }
     }
 }

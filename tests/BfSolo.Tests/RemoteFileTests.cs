@@ -94,6 +94,29 @@ public class RemoteFileTests : EngineTest
 		}
 	}
 
+	/// <summary>
+	/// The first action it makes fails at once and does not try again; the later ones download.
+	/// </summary>
+	private class FailFirstDownloader : WWWRemoteFileDownloader
+	{
+		private class FailedAction : WWWRemoteFileDownloadAction
+		{
+			private readonly string fileName;
+			public FailedAction(RemoteFileDefinition fileDefinition) : base(fileDefinition) { fileName = fileDefinition.FileName; }
+			public override void Download(DownloadSummaryDelegate onFinish)
+			{
+				onFinish(new RemoteFileDownloadSummary { FileName = fileName, Error = RemoteFileError.DownloadFailed });
+			}
+		}
+
+		private int made;
+
+		public override RemoteFileDownloadAction CreateDownloadAction(RemoteFileDefinition fileDefinition)
+		{
+			return made++ == 0 ? new FailedAction(fileDefinition) : base.CreateDownloadAction(fileDefinition);
+		}
+	}
+
 	private readonly LocalServer server = new LocalServer();
 
 	public RemoteFileTests()
@@ -196,15 +219,18 @@ public class RemoteFileTests : EngineTest
 	}
 
 	[Fact]
-	public void AFailedDownloadIsRetriedAndOneThatKeepsFailingHoldsTheQueueUntilItIsDropped()
+	public void AFailedDownloadIsReportedAndRetriedAndOneThatKeepsFailingHoldsTheQueueUntilItIsDropped()
 	{
 		server.Put("a.txt", "alpha", 2);
 		server.Put("b.txt", "beta");
 		server.Put("d.txt", "delta");
 		RemoteFileManager manager = NewManager(Definitions("a.txt:1:1", "b.txt:1:2", "c.txt:1:3", "d.txt:1:4"), Status.Mandatory);
+		var errors = new List<string>();
+		manager.OnError = delegate(RemoteFileManager m, RemoteFileError error, string message) { errors.Add(error + " " + message); };
 		manager.UpdateStatus(true);
 
 		RunUntil(() => server.Count("c.txt") >= 3);
+		Assert.Contains("DownloadFailed 404 Not Found", errors);
 		Assert.Equal(3, server.Count("a.txt"));
 		Assert.Equal("alpha", Read(manager.GetDownloadedFilePath("a.txt")));
 		Assert.Equal("beta", Read(manager.GetDownloadedFilePath("b.txt")));
@@ -215,6 +241,33 @@ public class RemoteFileTests : EngineTest
 		manager.UpdateStatus(false);
 		RunUntil(() => manager.State == RemoteFileManager.DownloadState.UpToDate);
 		Assert.Equal("delta", Read(manager.GetDownloadedFilePath("d.txt")));
+	}
+
+	[Fact]
+	public void AFailedDownloadStartsAgainWhenTheNextUpdateAddsItAgain()
+	{
+		server.Put("a.txt", "alpha");
+		var manager = new RemoteFileManager(RemoteFileManagerDescription.CreateDefault());
+		manager.AddDefinitionSource(new XmlRemoteFileDefinitionSource(Definitions("a.txt:1:1"), -1),
+			new ConstantRemoteFileRequirementStatusResolver(Status.Mandatory), new FailFirstDownloader());
+		manager.UpdateStatus(true);
+		manager.UpdateStatus(false);
+		RunUntil(() => manager.State == RemoteFileManager.DownloadState.UpToDate);
+		Assert.Equal("alpha", Read(manager.GetDownloadedFilePath("a.txt")));
+	}
+
+	[Fact]
+	public void ProgressCountsTheFilesOfASourceWithItsOwnQueue()
+	{
+		server.Put("a.txt", "alpha");
+		server.Put("b.txt", "beta");
+		var manager = new RemoteFileManager(RemoteFileManagerDescription.CreateDefault());
+		manager.AddDefinitionSource(new XmlRemoteFileDefinitionSource(Definitions("a.txt:1:1", "b.txt:1:3"), -1),
+			new ConstantRemoteFileRequirementStatusResolver(Status.Mandatory), null, new StandardRemoteFileDownloadQueue());
+		manager.UpdateStatus(true);
+		Assert.InRange(manager.GetDownloadProgress(), 0f, 0.25f);
+		RunUntil(() => manager.State == RemoteFileManager.DownloadState.UpToDate);
+		Assert.Equal(1f, manager.GetDownloadProgress());
 	}
 
 	[Fact]
@@ -256,6 +309,9 @@ public class RemoteFileTests : EngineTest
 		var status = new RemoteFileBundledUnpacker.AsyncUnpackStatus();
 		bool finished = false;
 		manager.UnpackRequiredFilesAsync(status, delegate { finished = true; });
+		var second = new RemoteFileBundledUnpacker.AsyncUnpackStatus();
+		manager.UnpackRequiredFilesAsync(second, null);
+		Assert.Equal(RemoteFileError.IllegalOperation, second.Result.Error);
 		RunUntil(() => finished);
 		Assert.Equal(new[] { "level.xml" }, status.Result.Unpacked);
 		Assert.Equal(1f, status.Progress);
