@@ -54,22 +54,27 @@ public class ZipWrapper {
 		// The timer is stopped while working so the archive cannot close mid-operation.
 		DisableCloseTimer();
 		
-		ZipEntry entry = zip.GetEntry(fileName);
-		byte[] buffer = new byte[4096];
-		Stream zipStream = zip.GetInputStream(entry);
-		
-		
-		string directory = Path.GetDirectoryName(targetFilePath);
-		// A bare file name gives an empty directory, which is skipped.
-		if(directory.Length > 0 && !Directory.Exists(directory)) {
-		    Directory.CreateDirectory(directory);	
+		try {
+			ZipEntry entry = zip.GetEntry(fileName);
+			byte[] buffer = new byte[4096];
+			Stream zipStream = zip.GetInputStream(entry);
+			
+			
+			string directory = Path.GetDirectoryName(targetFilePath);
+			// A bare file name gives an empty directory, which is skipped.
+			if(directory.Length > 0 && !Directory.Exists(directory)) {
+				Directory.CreateDirectory(directory);
+			}
+			
+			using (zipStream)
+			using (FileStream streamWriter = File.Create(targetFilePath)) {
+				StreamUtils.Copy(zipStream, streamWriter, buffer);
+			}
 		}
-		
-		using (FileStream streamWriter = File.Create(targetFilePath)) {
-        	StreamUtils.Copy(zipStream, streamWriter, buffer);
+		finally {
+			// Also after a failure, so the archive still closes when unused.
+			ResetCloseTimer();
 		}
-		
-		ResetCloseTimer();
 	}
 	
 	public void Delete(params string[] fileNames) {
@@ -83,6 +88,8 @@ public class ZipWrapper {
 			zip.Delete(entry);
 		}
 		zip.CommitUpdate();
+		// The lists are made again on the next call, without the deleted entries.
+		allFiles = null;
 		
 		ResetCloseTimer();
 	}

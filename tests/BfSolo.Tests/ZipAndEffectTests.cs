@@ -63,6 +63,7 @@ public class ZipAndEffectTests : EngineTest
 		zip.Unpack("data/a.txt", target);
 		Assert.Equal("alpha", File.ReadAllText(target));
 		zip.Delete("b.txt");
+		Assert.Equal(new[] { "data/a.txt" }, zip.GetAllFiles());
 
 		Run(3.9f);
 		Assert.True(Held(path));
