@@ -41,9 +41,9 @@ public static class Helper {
 	/// <param name="date">Date-time object</param>
 	public static long UnixTimestampFromDateTime(DateTime date)
 	{
-		// The epoch here has Unspecified kind and Ticks ignore Kind, so a local DateTime is
-		// measured as if it were UTC.
-		long unixTimestamp = date.Ticks - new DateTime(1970, 1, 1).Ticks;
+		// Ticks ignore Kind, so a local DateTime is turned to UTC first; an Unspecified one is
+		// taken as UTC.
+		long unixTimestamp = (date.Kind == DateTimeKind.Local ? date.ToUniversalTime() : date).Ticks - new DateTime(1970, 1, 1).Ticks;
 		// Integer division truncates toward zero, dropping fractions of a second; a date before
 		// 1970 rounds up toward zero.
 		unixTimestamp /= TimeSpan.TicksPerSecond;

@@ -42,6 +42,7 @@ public static class WWWHelper
 				}
 				yield break;
 			}
+			www.Dispose();
 		}
 		
 		if(onFinish != null)
