@@ -139,7 +139,19 @@ public class FoundationTests : EngineTest
 		Assert.Equal(new DateTime(1970, 1, 2, 0, 0, 0, DateTimeKind.Utc), Helper.UnixTimeStampToDateTime(86400));
 		Assert.Equal(new DateTime(1970, 1, 1, 0, 0, 1, DateTimeKind.Utc), Helper.MillisecondsFromWorldStart(1000));
 		Assert.Equal(86400L, Helper.UnixTimestampFromDateTime(new DateTime(1970, 1, 2)));
-		Assert.Equal(86400L, Helper.UnixTimestampFromDateTime(new DateTime(1970, 1, 2, 0, 0, 0, DateTimeKind.Utc).ToLocalTime()));
+		// A local time is measured as the moment it is, in a zone away from UTC too.
+		string zone = Environment.GetEnvironmentVariable("TZ");
+		Environment.SetEnvironmentVariable("TZ", "Europe/Berlin");
+		TimeZoneInfo.ClearCachedData();
+		try
+		{
+			Assert.Equal(86400L, Helper.UnixTimestampFromDateTime(new DateTime(1970, 1, 2, 0, 0, 0, DateTimeKind.Utc).ToLocalTime()));
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("TZ", zone);
+			TimeZoneInfo.ClearCachedData();
+		}
 		var numbers = new List<int> { 1, 2, 3, 4, 5 };
 		Assert.Equal(new List<int> { 2, 4 }, ListHelper.Filter(numbers, delegate(int n) { return n % 2 == 0; }));
 		Assert.Equal(3, ListHelper.CountElements(numbers, delegate(int n) { return n > 2; }));
