@@ -44,6 +44,7 @@ public class DynamicTable : MenuElement, DynamicTableListener
             data.Width = Width;
             data.LeftPadding = LeftPadding;
             data.RightPadding = RightPadding;
+            data.IsCentered = IsCentered;
             data.InternalData = (InternalData as InternalColumnData).Clone();
             return data;
         }
@@ -102,7 +103,7 @@ public class DynamicTable : MenuElement, DynamicTableListener
             data.Height = Height;
             data.TopPadding = TopPadding;
             data.BottomPadding = BottomPadding;
-            data.IsCentered = false;
+            data.IsCentered = IsCentered;
             data.InternalData = (InternalData as InternalRowData).Clone();
             return data;
         }
@@ -584,7 +585,7 @@ public class DynamicTable : MenuElement, DynamicTableListener
     /// </summary>
     public void OnApplicationPause(bool pause)
     {
-        if (!IsTargeting)
+        if (isPressed && !IsTargeting)
             CancelTouch();
     }
 
@@ -800,10 +801,10 @@ public class DynamicTable : MenuElement, DynamicTableListener
     public void EndModify()
     {
         isTableCurrentModified = false;
-        InitializeScrollBarX();
-        InitializeScrollBarY();
         UpdateAllRowsAndColumnsInternalData();
         RecalculateAllPositions();
+        InitializeScrollBarX();
+        InitializeScrollBarY();
         UpdateToCurrentPosition(true);
         NotifyPositionChanged(true, positionBeforeEdit);
     }
@@ -1503,6 +1504,9 @@ public class DynamicTable : MenuElement, DynamicTableListener
     public void GetCurrentlyCreatedElements(out List<DynamicTableElement> elements, out List<DynamicTableElementData> data, out List<int> columnIndices, out List<int> rowIndices)
     {
         int capacity = (lastVisibleColumn - firstVisibleColumn + 1) * (lastVisibleRow - firstVisibleRow + 1);
+        // An empty visible range gives zero or a negative size, so the capacity is raised to 1.
+        if (capacity <= 0)
+            capacity = 1;
         elements = new List<DynamicTableElement>(capacity);
         data = new List<DynamicTableElementData>(capacity);
         columnIndices = new List<int>(capacity);

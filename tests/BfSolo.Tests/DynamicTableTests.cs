@@ -158,10 +158,11 @@ public class DynamicTableTests : EngineTest
 		Frames(25);
 		Assert.Equal(new[] { "anchored at 2", "finish 1" }, log);
 
-		// At rest the callback runs at once. Neither runs again when the app pauses (which ends any drag)
-		// or when the next target starts; an interrupted target reports its cancel.
+		// At rest the callback runs at once. Neither runs again when the app pauses, when a touch is
+		// cancelled or when the next target starts; an interrupted target reports its cancel.
 		table.NotifyWhenAnchored((t) => log.Add("at rest"));
 		Host.Pause(true);
+		table.CancelTouch();
 		table.TargetToPosition(new Vector2(0f, 9f), () => log.Add("finish 2"), () => log.Add("cancel 2"));
 		Frames(2);
 		table.TargetToPosition(Vector2.zero);
@@ -231,6 +232,45 @@ public class DynamicTableTests : EngineTest
 	}
 
 	[Fact]
+	public void CentredRowsAndColumnsStayCentredWhenTheirPaddingsAreCleared()
+	{
+		Start();
+		GameObject box = Box("A", 1f, 1f);
+		DynamicTableHelper.FillWithObjects(table, new GameObject[,] { { box, null }, { null, null } }, true, null,
+			(t, column, i) => { column.Width = 1f; column.IsCentered = true; }, (t, row, i) => { row.Height = 1f; row.IsCentered = true; });
+		table.ClearRowsPaddings();
+		table.ClearColumnsPaddings();
+		// Scrolled away and back, A is laid out again at the centre of the 2x2 grid.
+		table.Position = new Vector2(0f, 10f);
+		table.Position = Vector2.zero;
+		AssertNear(-1f, box.transform.position.x);
+		AssertNear(1f, box.transform.position.y);
+	}
+
+	[Fact]
+	public void ATableWithRowsButNoColumnsHasNoElements()
+	{
+		Start();
+		table.InitializeRegularGrid(0, 2, 1f, 1f);
+		List<DynamicTableElement> elements;
+		List<DynamicTableElementData> data;
+		table.GetCurrentlyCreatedElements(out elements, out data);
+		Assert.Empty(elements);
+	}
+
+	[Fact]
+	public void AScrollBarAttachedBeforeAFillIsSizedToTheFilledRows()
+	{
+		Start();
+		GameObject bar = Box("Bar", 1f, 1f);
+		table.SetScrollBarY(bar, 0f, 1f, 1f, 0.1f);
+		FillColumn();
+		// The window shows 4 of the 9.5 rows high.
+		Assert.True(bar.GetComponent<Renderer>().enabled);
+		AssertNear(4f * 4f / 9.5f, bar.GetSize().y);
+	}
+
+	[Fact]
 	public void ListenersHearPositionChangesAndElementsComingAndGoingAndTheTouchBoxIsTheWindow()
 	{
 		Start();
@@ -295,6 +335,7 @@ public class DynamicTableTests : EngineTest
 		Host.TouchUp(0);
 		Frames(20);
 		AssertNear(3.5f, table.Position.x);
+		AssertNear(-4.5f, table.MinPosition.x);
 	}
 
 	[Fact]
