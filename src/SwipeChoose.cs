@@ -66,8 +66,8 @@ public class SwipeChoose : MenuElement
     {
         if (texture != null)
         {
-            // Discards only the contents; the texture object itself is not released here.
             texture.DiscardContents();
+            texture.Release();
         }
     }
 
@@ -129,6 +129,8 @@ public class SwipeChoose : MenuElement
 
     private void CreateTexture()
     {
+        if (texture != null)
+            texture.Release();
         texture = RenderToTextureHelper.CreatePixelPerfectTexture(MenuCamera,
             new Vector2(RenderWorldRectangle.TouchBoxWidth, RenderWorldRectangle.TouchBoxHeight),
             Transparent);
@@ -164,6 +166,7 @@ public class SwipeChoose : MenuElement
         material.mainTextureOffset = new Vector2(1, 1);
         material.mainTextureScale = new Vector2(-1, -1);
         material.mainTexture = texture;
+        Destroy(RenderPlane.GetComponent<Renderer>().material);
         RenderPlane.GetComponent<Renderer>().material = material;
     }
 

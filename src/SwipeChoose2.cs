@@ -272,6 +272,9 @@ public class SwipeChoose2 : MenuElement
 
     private void ProcessPressEvent(MenuEvent evt)
     {
+        // A running snap would keep overwriting the position the finger sets.
+        if (AllowSwipe)
+            CancelSwipeTransform();
         isPressed = true;
         pressId = evt.Id;
         summarySwipeTime = 0;
