@@ -41,37 +41,37 @@ public class BfSoloMenuHelper
     {
         bestScoreText.text = TextHelper.ValueTo3GroupedString(UserInterface.Instance.TopScore);
         bestScoreText.Commit();
-        float num = Mathf.Lerp(PositionHelper.GetPosition(bestScoreIcon, PositionHelper.Left).x, PositionHelper.GetPosition(bestScoreText.gameObject, PositionHelper.Right).x, 0.5f);
-        float num2 = PositionHelper.GetPosition(MainMenuManager.Instance.MenuCamera, PositionHelper.Center).x;
-        Vector3 d= (num2 - num) * Vector3.right;
-        bestScoreText.transform.position += d;
-        bestScoreIcon.transform.position += d;
+        float groupCenterX = Mathf.Lerp(PositionHelper.GetPosition(bestScoreIcon, PositionHelper.Left).x, PositionHelper.GetPosition(bestScoreText.gameObject, PositionHelper.Right).x, 0.5f);
+        float screenCenterX = PositionHelper.GetPosition(MainMenuManager.Instance.MenuCamera, PositionHelper.Center).x;
+        Vector3 shift= (screenCenterX - groupCenterX) * Vector3.right;
+        bestScoreText.transform.position += shift;
+        bestScoreIcon.transform.position += shift;
     }
     
     public static void ProcessSwipeWithButtons(DynamicTable table, Button topArrow, Button bottomArrow, MenuElement element, MenuEvent evt)
     {
         if (element != null && evt.Type == MenuEventType.Special && evt.SpecialValue == 4)
         {
-            float num = 3f;
+            float speed = 3f;
             if (element.gameObject.activeSelf)
             {
                 if (element == topArrow)
                 {
-                    table.Position -= new Vector2(0f, num * Time.deltaTime);
+                    table.Position -= new Vector2(0f, speed * Time.deltaTime);
                 }
                 else if (element == bottomArrow)
                 {
-                    table.Position += new Vector2(0f, num * Time.deltaTime);
+                    table.Position += new Vector2(0f, speed * Time.deltaTime);
                 }
             }
         }
-        bool activeSelf = topArrow.gameObject.activeSelf;
-        bool activeSelf2 = bottomArrow.gameObject.activeSelf;
-        bool flag = table.Position.y > 0f;
-        bool flag2 = table.Position.y < table.MaxPosition.y;
-        topArrow.gameObject.SetActive(flag);
-        bottomArrow.gameObject.SetActive(flag2);
-        if (!activeSelf && flag || !activeSelf2 && flag2)
+        bool topWasActive = topArrow.gameObject.activeSelf;
+        bool bottomWasActive = bottomArrow.gameObject.activeSelf;
+        bool showTop = table.Position.y > 0f;
+        bool showBottom = table.Position.y < table.MaxPosition.y;
+        topArrow.gameObject.SetActive(showTop);
+        bottomArrow.gameObject.SetActive(showBottom);
+        if (!topWasActive && showTop || !bottomWasActive && showBottom)
         {
             table.MenuManager.RetrieveElements();
         }
