@@ -80,13 +80,13 @@ public class BfSoloMenuHelper
     public static void AnimateHideMenu(BfSoloMenu menu, ActionDelegate onFinish)
     {
 		Loading.Instance.Show(lockObject, 0, null);
-        Lock @lock = new Lock();
-        @lock.Block(menu);
-        @lock.Block(menu.gameObject);
+        Lock animationLock = new Lock();
+        animationLock.Block(menu);
+        animationLock.Block(menu.gameObject);
         menu.NotifyHideAnimationStarted();
         menu.AnimateHide(delegate
         {
-            @lock.Release(menu);
+            animationLock.Release(menu);
         });
         float time = 0.5f;
         TransformManager.Instance.StartGroup();
@@ -95,32 +95,32 @@ public class BfSoloMenuHelper
         {
             if (!(menu.FloatingObjects[i] == null))
             {
-                GameObject gameObject = menu.FloatingObjects[i];
-                floatingPosition[i] = gameObject.transform.localPosition;
-                Vector3 localPosition = gameObject.transform.localPosition;
+                GameObject floatingObject = menu.FloatingObjects[i];
+                floatingPosition[i] = floatingObject.transform.localPosition;
+                Vector3 localPosition = floatingObject.transform.localPosition;
                 Vector3 position = menu.transform.position;
-                float num = 2f;
-                float x = PositionHelper.GetSize(gameObject).x;
-                float x2 = PositionHelper.GetSize(MainMenuManager.Instance.MenuCamera).x;
-                if (x > 0.35f * x2)
+                float distance = 2f;
+                float objectWidth = PositionHelper.GetSize(floatingObject).x;
+                float cameraWidth = PositionHelper.GetSize(MainMenuManager.Instance.MenuCamera).x;
+                if (objectWidth > 0.35f * cameraWidth)
                 {
-                    num = 6f;
+                    distance = 6f;
                 }
-                Vector3 vector = Vector3.zero;
+                Vector3 offset = Vector3.zero;
                 if (localPosition.x > position.x)
                 {
-                    vector = num * Vector3.right;
+                    offset = distance * Vector3.right;
                 }
                 else
                 {
-                    vector = num * Vector3.left;
+                    offset = distance * Vector3.left;
                 }
                 BezierIntepolation2D bezier = new BezierIntepolation2D(new Vector2(0f, 0f), new Vector2(0.2f, -0.1f), new Vector2(0.5f, 0.5f), new Vector2(1f, 1f));
-                ST.LinearPositionTransformParam param = new ST.LinearPositionTransformParam(floatingPosition[i] + vector, 0.3f * time, true, delegate(float t)
+                ST.LinearPositionTransformParam param = new ST.LinearPositionTransformParam(floatingPosition[i] + offset, 0.3f * time, true, delegate(float t)
                 {
                     return bezier.GetValue(t).y;
                 });
-                TransformManager.Instance.AddTransform(gameObject, new ITransform[]	{	param	});
+                TransformManager.Instance.AddTransform(floatingObject, new ITransform[]	{	param	});
             }
         }
         ST.SpringScaleTransform paramTransform = new ST.SpringScaleTransform(Vector3.zero, 0.7f * time, 1.2f * Vector3.one, 0.3f, false);
@@ -135,9 +135,9 @@ public class BfSoloMenuHelper
                     menu.FloatingObjects[j].transform.localPosition = floatingPosition[j];
                 }
             }
-            @lock.Release(menu.gameObject);
+            animationLock.Release(menu.gameObject);
         });
-        @lock.SetOnUnlock(true, delegate
+        animationLock.SetOnUnlock(true, delegate
         {
             menu.NotifyHideAnimationFinished();
 			Loading.Instance.Hide(lockObject);
@@ -151,13 +151,13 @@ public class BfSoloMenuHelper
 	public static void AnimateShowMenu(BfSoloMenu menu, ActionDelegate onFinish = null)
     {
 		Loading.Instance.Show(lockObject, 0, null);
-        Lock @lock = new Lock();
-        @lock.Block(menu);
-        @lock.Block(menu.gameObject);
+        Lock animationLock = new Lock();
+        animationLock.Block(menu);
+        animationLock.Block(menu.gameObject);
         menu.NotifyShowAnimationStarted();
         menu.AnimateShow(delegate
         {
-            @lock.Release(menu);
+            animationLock.Release(menu);
         });
         float time = 0.9f;
         TransformManager.Instance.StartGroup();
@@ -165,27 +165,26 @@ public class BfSoloMenuHelper
         {
             if (!(menu.FloatingObjects[i] == null))
             {
-                GameObject gameObject = menu.FloatingObjects[i];
-                Vector3 localPosition = gameObject.transform.localPosition;
-                Vector3 localPosition2 = gameObject.transform.localPosition;
+                GameObject floatingObject = menu.FloatingObjects[i];
+                Vector3 localPosition = floatingObject.transform.localPosition;
                 Vector3 position = menu.transform.position;
-                float num = 1.5f;
-                Vector3 vector = Vector3.zero;
-                if (localPosition2.x > position.x)
+                float distance = 1.5f;
+                Vector3 offset = Vector3.zero;
+                if (localPosition.x > position.x)
                 {
-                    vector = num * Vector3.right;
+                    offset = distance * Vector3.right;
                 }
                 else
                 {
-                    vector = num * Vector3.left;
+                    offset = distance * Vector3.left;
                 }
-                gameObject.transform.position += vector;
+                floatingObject.transform.position += offset;
                 BezierIntepolation2D bezier = new BezierIntepolation2D(new Vector2(0f, 0f), new Vector2(0.5f, 5f), new Vector2(0.9f, 1.05f), new Vector2(1f, 1f));
                 ST.LinearPositionTransformParam param = new ST.LinearPositionTransformParam(localPosition, 0.3f * time, true, delegate(float t)
                 {
                     return bezier.GetValue(t).y;
                 });
-                TransformManager.Instance.AddTransform(gameObject, new ITransform[]	{	param	});
+                TransformManager.Instance.AddTransform(floatingObject, new ITransform[]	{	param	});
             }
         }
         for (int j = 0; j < menu.FrameObjects.Length; j++)
@@ -194,17 +193,17 @@ public class BfSoloMenuHelper
             {
                 Vector3 initScale = menu.FrameObjects[j].transform.localScale;
                 GameObject obj = menu.FrameObjects[j];
-                float y = menu.FrameObjects[j].transform.position.y;
-                float y2 = menu.transform.position.y;
-                float num2 = y - y2;
-                float num3 = -0.02f * num2;
-                ST.Wait param2 = new ST.Wait(0.07f + num3);
+                float frameY = menu.FrameObjects[j].transform.position.y;
+                float menuY = menu.transform.position.y;
+                float heightAboveMenu = frameY - menuY;
+                float extraDelay = -0.02f * heightAboveMenu;
+                ST.Wait wait = new ST.Wait(0.07f + extraDelay);
                 BezierIntepolation2D bezier = new BezierIntepolation2D(new Vector2(0f, 1f), new Vector2(0.3f, 1.3f), new Vector2(0.6f, 1.3f), new Vector2(1f, 1f));
-                ITransform param3 = TransformManagerHelper.CreateAnimateFloat(0f, 1f, 0.3f * time, delegate(float t)
+                ITransform bounce = TransformManagerHelper.CreateAnimateFloat(0f, 1f, 0.3f * time, delegate(float t)
                 {
                     obj.transform.localScale = bezier.GetValue(t).y * initScale;
                 });
-                TransformManager.Instance.AddTransform(menu.FrameObjects[j], new ITransform[]	{	param2, param3	});
+                TransformManager.Instance.AddTransform(menu.FrameObjects[j], new ITransform[]	{	wait, bounce	});
             }
         }
         menu.FramePart.transform.localScale = Vector3.zero;
@@ -212,9 +211,9 @@ public class BfSoloMenuHelper
         TransformManager.Instance.AddTransform(menu.FramePart, new ITransform[]	{	paramTransform	});
         TransformManager.Instance.FinishGroup(delegate
         {
-            @lock.Release(menu.gameObject);
+            animationLock.Release(menu.gameObject);
         });
-        @lock.SetOnUnlock(true, delegate
+        animationLock.SetOnUnlock(true, delegate
         {
             menu.NotifyShowAnimationFinished();
 			Loading.Instance.Hide(lockObject);
