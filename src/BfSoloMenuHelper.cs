@@ -283,12 +283,12 @@ public class BfSoloMenuHelper
         {
             button.transform.localScale = scaleBezier.GetValue(t).y * initScale;
         }, null);
-        float num = UnityEngine.Random.Range(0.5f * angle, angle);
+        float tilt = UnityEngine.Random.Range(0.5f * angle, angle);
         if (UnityEngine.Random.value > 0.5f)
         {
-            num *= -1f;
+            tilt *= -1f;
         }
-        BezierIntepolation2D rotationBezier = new BezierIntepolation2D(new Vector2(0f, 0f), new Vector2(0.3f, num), new Vector2(0.6f, num), new Vector2(1f, 0f));
+        BezierIntepolation2D rotationBezier = new BezierIntepolation2D(new Vector2(0f, 0f), new Vector2(0.3f, tilt), new Vector2(0.6f, tilt), new Vector2(1f, 0f));
         TransformManagerHelper.AnimateFloat(0f, 1f, 0.26f, delegate(float t)
         {
             button.transform.localRotation = Quaternion.Euler(0f, 0f, rotationBezier.GetValue(t).y);
@@ -367,25 +367,25 @@ public class BfSoloMenuHelper
 
 	private static object lockObject = new object();
 	static private bool isDuringCachingVideoAds = false;
-	static ActionDelegate<bool> onVideoAddCached = null;
+	static ActionDelegate<bool> onVideoAdCached = null;
 	public static void CacheVideoAds(string placement, ActionDelegate<bool> onCached=null)
 	{
 		if (onCached != null)
 		{
-			if (onVideoAddCached == null)
-				onVideoAddCached = onCached;
+			if (onVideoAdCached == null)
+				onVideoAdCached = onCached;
 			else
-				onVideoAddCached += onCached;
+				onVideoAdCached += onCached;
 		}
 		if (isDuringCachingVideoAds)
 			return;
 		isDuringCachingVideoAds = true;
 		FyberAdsPlugin.Instance.RequestVideoAd(placement, delegate(bool success) {
 			isDuringCachingVideoAds = false;
-			var temp = onVideoAddCached;
-			onVideoAddCached = null;
-			if (temp != null)
-				temp(success);
+			var callbacks = onVideoAdCached;
+			onVideoAdCached = null;
+			if (callbacks != null)
+				callbacks(success);
 		});
 	}
 
