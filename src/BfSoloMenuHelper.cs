@@ -417,7 +417,7 @@ public static class BfSoloSocial
 
 	public static void ReportProgress(int value, string id)
 	{
-		Social.ReportProgress(id, (double)value, null);
+		Social.ReportProgress(id, value, null);
 	}
 
 	static System.Action<bool> onAuthenticate = null;
