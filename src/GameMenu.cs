@@ -33,7 +33,7 @@ public class GameMenu : BfSoloMenu
     /// </summary>
     bool pressedDuringThisGame = false;
 
-    bool timeWaring = false;
+    bool timeWarning = false;
     float timeToPulse = 0;
 
     // Menu elements
@@ -88,7 +88,7 @@ public class GameMenu : BfSoloMenu
 
             UpdateTimerGUI();
 
-            if (timeWaring)
+            if (timeWarning)
             {
                 timeToPulse -= Time.deltaTime;
                 if (timeToPulse <= 0)
@@ -422,9 +422,9 @@ public class GameMenu : BfSoloMenu
         // multiplier of 2 lights the first two.
         for (int i = 0; i < 3; i++)
         {
-            int mx = session.GetPointMultiplier();
-            ActiveScoreTexts[i].gameObject.SetActive(i + 1 <= mx);
-            NonactiveScoreTexts[i].gameObject.SetActive(i + 1 > mx);
+            int multiplier = session.GetPointMultiplier();
+            ActiveScoreTexts[i].gameObject.SetActive(i + 1 <= multiplier);
+            NonactiveScoreTexts[i].gameObject.SetActive(i + 1 > multiplier);
         }
     }
 
@@ -522,7 +522,7 @@ public class GameMenu : BfSoloMenu
     {
         // The warning starts only below a third of the full time, when no freeze is active and at
         // least one freezer is left to use.
-        if (session.GetTimeToEndGame() < session.GetFullGameTime() / 3 && !timeWaring && session.GetFreezePercent() < 0.01f && UserInterface.Instance.TimeFreezers > 0)
+        if (session.GetTimeToEndGame() < session.GetFullGameTime() / 3 && !timeWarning && session.GetFreezePercent() < 0.01f && UserInterface.Instance.TimeFreezers > 0)
         {
             StartTimeWarning();
         }
@@ -532,13 +532,13 @@ public class GameMenu : BfSoloMenu
     {
         // The freezer button pulses every 0.6 s while the clock sound loops.
         timeToPulse = 0.6f;
-        timeWaring = true;
+        timeWarning = true;
         SoundManager.Instance.PlaySound("sfx_clock", true);
     }
 
     void StopTimeWarning()
     {
-        timeWaring = false;
+        timeWarning = false;
         SoundManager.Instance.StopSound("sfx_clock");
     }
 
