@@ -310,7 +310,7 @@ public class GameMenu : BfSoloMenu
 
                 session.AddPoints(session.GetMissionNumber());
                 session.IncreaseSinkCount();
-                session.IncreateHitCount(1);
+                session.IncreaseHitCount(1);
                 AchievementManager.Instance.NotifyAction(AchievementManager.ActionType.ShipSunk, 1);
 
                 pauseTimer = true;
@@ -333,14 +333,14 @@ public class GameMenu : BfSoloMenu
                 SoundManager.Instance.ChangeVolume("sfx_hit", 0.5f, 0);
                 SoundManager.Instance.PlaySfx("sfx_hit", 0.5f);
                 session.AddPoints(session.GetMissionNumber());
-                session.IncreateHitCount(1);
+                session.IncreaseHitCount(1);
             }
             else if (result.Sink)
             {
                 SoundManager.Instance.PlaySfx("sfx_hit", 0.5f);
                 session.AddPoints(session.GetMissionNumber());
                 session.IncreaseSinkCount();
-                session.IncreateHitCount(1);
+                session.IncreaseHitCount(1);
                 AchievementManager.Instance.NotifyAction(AchievementManager.ActionType.ShipSunk, 1);
             }
         }

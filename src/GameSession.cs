@@ -159,7 +159,7 @@ public class GameSession
 		return hits;
 	}
 
-	public void IncreateHitCount(int count)
+	public void IncreaseHitCount(int count)
 	{
 		hits += count;
 	}
