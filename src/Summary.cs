@@ -131,7 +131,7 @@ public class Summary : BfSoloMenu
 		isThisReturn = true;
 		for(int i = 0; i < Players.Length; i++)
 		{
-			Players[i].Realase();
+			Players[i].Release();
 		}
 	}
 

@@ -54,7 +54,7 @@ public class SummaryPlayer : MonoBehaviour
 	/// <summary>
 	/// Cancels the polling task so it cannot set a texture after the slot is reused.
 	/// </summary>
-	public void Realase()
+	public void Release()
 	{
 		SetTexture(null);
 		Scheduler.Instance.CancelTask(loadTextureTaskID);
