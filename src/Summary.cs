@@ -54,12 +54,12 @@ public class Summary : BfSoloMenu
 
 	public override void FitToResolution(bool firstTime)
 	{
-		float yResizeTop = (MenuButton.transform.position.y - PositionHelper.GetPosition(MenuCamera, PositionHelper.Bottom).y).Abs();
-		float yResizeLeft = (MenuButton.transform.position.x - PositionHelper.GetPosition(MenuCamera, PositionHelper.Left).x).Abs();
+		float distY = (MenuButton.transform.position.y - PositionHelper.GetPosition(MenuCamera, PositionHelper.Bottom).y).Abs();
+		float distX = (MenuButton.transform.position.x - PositionHelper.GetPosition(MenuCamera, PositionHelper.Left).x).Abs();
 		// Moves MenuButton sideways so its distance from the left edge equals its distance from
 		// the bottom edge.
-		float yDiff = yResizeTop - yResizeLeft;
-		MenuButton.transform.position += yDiff * Vector3.right;
+		float diff = distY - distX;
+		MenuButton.transform.position += diff * Vector3.right;
 	}
 
 	public override void OnLoad()
