@@ -148,8 +148,8 @@ public class ContinueMenu : BfSoloMenu
 		if (element == PlayVideoButton && evt.Type == MenuEventType.Special && evt.SpecialValue == 2)
 		{
 			SwrveManager.ReportEvent(SwrveManager.Events.ContinueVideoWatch);
-			bool flag = !UserInterface.Instance.IsContinuesByVideoAdLimitHit() && FyberAdsPlugin.Instance.IsVideoAdPreloaded() && !session.IsVideoSessionLimitReached();
-			if (flag)
+			bool isValidCachedAd = !UserInterface.Instance.IsContinuesByVideoAdLimitHit() && FyberAdsPlugin.Instance.IsVideoAdPreloaded() && !session.IsVideoSessionLimitReached();
+			if (isValidCachedAd)
 			{
 				counting = false;
 				session.AdSessionCounter++;
