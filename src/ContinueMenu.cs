@@ -68,7 +68,7 @@ public class ContinueMenu : BfSoloMenu
 			{
 				Finish(Result.EndGame);
 			}
-			Progress.GetComponent<Renderer>().material.SetFloat("_MaxAngle", 6.2831855f * timeToEnd / BalanceInterface.Instance.GetBalance().ContinuesDecisionTime - 3.1415927f);
+			Progress.GetComponent<Renderer>().material.SetFloat("_MaxAngle", 2f * Mathf.PI * timeToEnd / BalanceInterface.Instance.GetBalance().ContinuesDecisionTime - Mathf.PI);
 		}
 	}
 
