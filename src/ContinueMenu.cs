@@ -93,7 +93,7 @@ public class ContinueMenu : BfSoloMenu
 		SetVideoButton();
 		SwrveManager.ReportEvent(SwrveManager.Events.ContinueEnter);
 		CloseButton.gameObject.SetActive(false);
-		Scheduler.Instance.AddTask(3f, base.gameObject, delegate
+		Scheduler.Instance.AddTask(3f, gameObject, delegate
 		{
 			CloseButton.gameObject.SetActive(true);
 			MenuManager.RetrieveElements();
@@ -104,7 +104,7 @@ public class ContinueMenu : BfSoloMenu
 				CloseButton.transform.localScale = bezier.GetValue(t).y * initScale;
 			}, null);
 		});
-		LooseReasonText.text = ((!timeOut) ? LanguageManager.Instance.Text[22] : LanguageManager.Instance.Text[21]);
+		LooseReasonText.text = timeOut ? LanguageManager.Instance.Text[21] : LanguageManager.Instance.Text[22];
 		ContinueButtonEnglishPart.SetActive(LanguageManager.Instance.CurrentLanguage == Language.English);
 		ContinueButtonOtherLanguagePart.SetActive(LanguageManager.Instance.CurrentLanguage != Language.English);
 	}
@@ -216,7 +216,7 @@ public class ContinueMenu : BfSoloMenu
 		BlockInput = false;
 		BfSoloMenuHelper.AnimateHideMenu(this, delegate
 		{
-			MainMenuManager.Instance.CloseMenu(base.name);
+			MainMenuManager.Instance.CloseMenu(name);
 			if (onFinish != null)
 			{
 				onFinish(result);
