@@ -28,7 +28,7 @@ public class DailyRewardMenu : BfSoloMenu
     {
         base.OnLoad();
         // The bar position is fixed per day index; indices 4 and above all show a full bar.
-        ProgressBar.SetPercent(GetProgressPercentForLevel(UserInterface.Instance.LastDailyRewardIndex));
+        ProgressBar.SetPercent(GetProgressPercentForDay(UserInterface.Instance.LastDailyRewardIndex));
         InitializeItems();
     }
 
@@ -192,13 +192,13 @@ public class DailyRewardMenu : BfSoloMenu
     /// Day indices 0 to 3 each have their own balance values; every index from 4 upward repeats the
     /// fifth day's reward.
     /// </summary>
-    void GetRewardCount(int level, out int continues, out int lifes, out int timeFreezers)
+    void GetRewardCount(int dayIndex, out int continues, out int lifes, out int timeFreezers)
     {
         continues = 0;
         lifes = 0;
         timeFreezers = 0;
 
-        switch (level)
+        switch (dayIndex)
         {
             case 0:
                 continues = BalanceInterface.Instance.GetBalance().DailyRewardDay1Continues;
@@ -228,9 +228,9 @@ public class DailyRewardMenu : BfSoloMenu
         }
     }
 
-    float GetProgressPercentForLevel(int level)
+    float GetProgressPercentForDay(int dayIndex)
     {
-        switch (level)
+        switch (dayIndex)
         {
             case 0:
                 return 0.205f;
