@@ -64,12 +64,12 @@ public class TestGridGUI : MonoBehaviour {
 	
 	public void LoadRandomLevel()
 	{
-		int difficulty = 20;
+		int difficultyCount = 20;
 		// Picks a difficulty in 0 to 19; Random.Range with ints excludes the upper bound.
-		int levelCount = UnityEngine.Random.Range(0, difficulty);
-		Level lvl = LevelInterface.Instance.GetLevelForDifficulty(levelCount);
-		levelId = lvl.LevelID;
-		GameGrid.SetData(lvl.LevelData);
+		int difficulty = UnityEngine.Random.Range(0, difficultyCount);
+		Level level = LevelInterface.Instance.GetLevelForDifficulty(difficulty);
+		levelId = level.LevelID;
+		GameGrid.SetData(level.LevelData);
 		
 		RecreateGrid();
 	}
