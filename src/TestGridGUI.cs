@@ -76,7 +76,7 @@ public class TestGridGUI : MonoBehaviour {
 
 	private GameObject CreateButtonObject(Transform parent)
 	{
-		GameObject o = (GameObject)Instantiate(ButtonPrefab);
+		GameObject o = Instantiate(ButtonPrefab);
 		o.transform.SetParent(parent);
 		return o;
 	}
