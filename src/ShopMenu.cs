@@ -32,7 +32,7 @@ public class ShopMenu : BfSoloMenu
 		// Snapshot of the frame objects before any VIP buttons are added, so UpdateFrameObjects
 		// can rebuild the list without piling up old VIP buttons.
 		staticFrameObjects = new List<GameObject>(FrameObjects);
-		Table.Listeners.OnPositionChanged += (input1, input2, input3) => BfSoloMenuHelper.ProcessSwipeWithButtons(Table, TopArrow, BottomArrow, null, null);
+		Table.Listeners.OnPositionChanged += (table, changed, oldPosition) => BfSoloMenuHelper.ProcessSwipeWithButtons(Table, TopArrow, BottomArrow, null, null);
 	}
 
 	public override void FitToResolution(bool firstTime)

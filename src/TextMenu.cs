@@ -24,7 +24,7 @@ public class TextMenu : BfSoloMenu
 	public override void Initialize()
 	{
 		base.Initialize();
-		Table.Listeners.OnPositionChanged += (input1, input2, input3) => BfSoloMenuHelper.ProcessSwipeWithButtons(Table, TopArrow, BottomArrow, null, null);
+		Table.Listeners.OnPositionChanged += (table, changed, oldPosition) => BfSoloMenuHelper.ProcessSwipeWithButtons(Table, TopArrow, BottomArrow, null, null);
 	}
 
 	public override void OnLoad()
