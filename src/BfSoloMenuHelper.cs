@@ -3,10 +3,6 @@ using UnityEngine;
 
 public class BfSoloMenuHelper
 {
-	public BfSoloMenuHelper()
-	{
-	}
-	
 	public static void AnimateChangeMenu(ActionDelegate onInFinished, ActionDelegate onFinished)
 	{
 		TransformManagerHelper.AnimateFloat(53f, 45f, 0.3f, 
@@ -93,7 +89,7 @@ public class BfSoloMenuHelper
         Vector3[] floatingPosition = new Vector3[menu.FloatingObjects.Length];
         for (int i = 0; i < menu.FloatingObjects.Length; i++)
         {
-            if (!(menu.FloatingObjects[i] == null))
+            if (menu.FloatingObjects[i] != null)
             {
                 GameObject floatingObject = menu.FloatingObjects[i];
                 floatingPosition[i] = floatingObject.transform.localPosition;
@@ -130,7 +126,7 @@ public class BfSoloMenuHelper
             menu.FramePart.transform.localScale = Vector3.one;
             for (int j = 0; j < menu.FloatingObjects.Length; j++)
             {
-                if (!(menu.FloatingObjects[j] == null))
+                if (menu.FloatingObjects[j] != null)
                 {
                     menu.FloatingObjects[j].transform.localPosition = floatingPosition[j];
                 }
@@ -163,7 +159,7 @@ public class BfSoloMenuHelper
         TransformManager.Instance.StartGroup();
         for (int i = 0; i < menu.FloatingObjects.Length; i++)
         {
-            if (!(menu.FloatingObjects[i] == null))
+            if (menu.FloatingObjects[i] != null)
             {
                 GameObject floatingObject = menu.FloatingObjects[i];
                 Vector3 localPosition = floatingObject.transform.localPosition;
@@ -189,7 +185,7 @@ public class BfSoloMenuHelper
         }
         for (int j = 0; j < menu.FrameObjects.Length; j++)
         {
-            if (!(menu.FrameObjects[j] == null))
+            if (menu.FrameObjects[j] != null)
             {
                 Vector3 initScale = menu.FrameObjects[j].transform.localScale;
                 GameObject obj = menu.FrameObjects[j];
