@@ -68,7 +68,7 @@ public class ContinueMenu : BfSoloMenu
 			{
 				Finish(Result.EndGame);
 			}
-			Progress.GetComponent<Renderer>().material.SetFloat("_MaxAngle", 6.2831855f * timeToEnd / BalanceInterface.Instance.GetBalance().ContinuesDecisionTime - 3.1415927f);
+			Progress.GetComponent<Renderer>().material.SetFloat("_MaxAngle", 2f * Mathf.PI * timeToEnd / BalanceInterface.Instance.GetBalance().ContinuesDecisionTime - Mathf.PI);
 		}
 	}
 
@@ -93,7 +93,7 @@ public class ContinueMenu : BfSoloMenu
 		SetVideoButton();
 		SwrveManager.ReportEvent(SwrveManager.Events.ContinueEnter);
 		CloseButton.gameObject.SetActive(false);
-		Scheduler.Instance.AddTask(3f, base.gameObject, delegate
+		Scheduler.Instance.AddTask(3f, gameObject, delegate
 		{
 			CloseButton.gameObject.SetActive(true);
 			MenuManager.RetrieveElements();
@@ -104,7 +104,7 @@ public class ContinueMenu : BfSoloMenu
 				CloseButton.transform.localScale = bezier.GetValue(t).y * initScale;
 			}, null);
 		});
-		LooseReasonText.text = ((!timeOut) ? LanguageManager.Instance.Text[22] : LanguageManager.Instance.Text[21]);
+		LooseReasonText.text = timeOut ? LanguageManager.Instance.Text[21] : LanguageManager.Instance.Text[22];
 		ContinueButtonEnglishPart.SetActive(LanguageManager.Instance.CurrentLanguage == Language.English);
 		ContinueButtonOtherLanguagePart.SetActive(LanguageManager.Instance.CurrentLanguage != Language.English);
 	}
@@ -148,8 +148,8 @@ public class ContinueMenu : BfSoloMenu
 		if (element == PlayVideoButton && evt.Type == MenuEventType.Special && evt.SpecialValue == 2)
 		{
 			SwrveManager.ReportEvent(SwrveManager.Events.ContinueVideoWatch);
-			bool flag = !UserInterface.Instance.IsContinuesByVideoAdLimitHit() && FyberAdsPlugin.Instance.IsVideoAdPreloaded() && !session.IsVideoSessionLimitReached();
-			if (flag)
+			bool isValidCachedAd = !UserInterface.Instance.IsContinuesByVideoAdLimitHit() && FyberAdsPlugin.Instance.IsVideoAdPreloaded() && !session.IsVideoSessionLimitReached();
+			if (isValidCachedAd)
 			{
 				counting = false;
 				session.AdSessionCounter++;
@@ -216,7 +216,7 @@ public class ContinueMenu : BfSoloMenu
 		BlockInput = false;
 		BfSoloMenuHelper.AnimateHideMenu(this, delegate
 		{
-			MainMenuManager.Instance.CloseMenu(base.name);
+			MainMenuManager.Instance.CloseMenu(name);
 			if (onFinish != null)
 			{
 				onFinish(result);

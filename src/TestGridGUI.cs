@@ -64,19 +64,19 @@ public class TestGridGUI : MonoBehaviour {
 	
 	public void LoadRandomLevel()
 	{
-		int difficulty = 20;
+		int difficultyCount = 20;
 		// Picks a difficulty in 0 to 19; Random.Range with ints excludes the upper bound.
-		int levelCount = UnityEngine.Random.Range(0, difficulty);
-		Level lvl = LevelInterface.Instance.GetLevelForDifficulty(levelCount);
-		levelId = lvl.LevelID;
-		GameGrid.SetData(lvl.LevelData);
+		int difficulty = UnityEngine.Random.Range(0, difficultyCount);
+		Level level = LevelInterface.Instance.GetLevelForDifficulty(difficulty);
+		levelId = level.LevelID;
+		GameGrid.SetData(level.LevelData);
 		
 		RecreateGrid();
 	}
 
 	private GameObject CreateButtonObject(Transform parent)
 	{
-		GameObject o = (GameObject)Instantiate(ButtonPrefab);
+		GameObject o = Instantiate(ButtonPrefab);
 		o.transform.SetParent(parent);
 		return o;
 	}

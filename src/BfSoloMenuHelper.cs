@@ -3,10 +3,6 @@ using UnityEngine;
 
 public class BfSoloMenuHelper
 {
-	public BfSoloMenuHelper()
-	{
-	}
-	
 	public static void AnimateChangeMenu(ActionDelegate onInFinished, ActionDelegate onFinished)
 	{
 		TransformManagerHelper.AnimateFloat(53f, 45f, 0.3f, 
@@ -41,37 +37,37 @@ public class BfSoloMenuHelper
     {
         bestScoreText.text = TextHelper.ValueTo3GroupedString(UserInterface.Instance.TopScore);
         bestScoreText.Commit();
-        float num = Mathf.Lerp(PositionHelper.GetPosition(bestScoreIcon, PositionHelper.Left).x, PositionHelper.GetPosition(bestScoreText.gameObject, PositionHelper.Right).x, 0.5f);
-        float num2 = PositionHelper.GetPosition(MainMenuManager.Instance.MenuCamera, PositionHelper.Center).x;
-        Vector3 d= (num2 - num) * Vector3.right;
-        bestScoreText.transform.position += d;
-        bestScoreIcon.transform.position += d;
+        float groupCenterX = Mathf.Lerp(PositionHelper.GetPosition(bestScoreIcon, PositionHelper.Left).x, PositionHelper.GetPosition(bestScoreText.gameObject, PositionHelper.Right).x, 0.5f);
+        float screenCenterX = PositionHelper.GetPosition(MainMenuManager.Instance.MenuCamera, PositionHelper.Center).x;
+        Vector3 shift= (screenCenterX - groupCenterX) * Vector3.right;
+        bestScoreText.transform.position += shift;
+        bestScoreIcon.transform.position += shift;
     }
     
     public static void ProcessSwipeWithButtons(DynamicTable table, Button topArrow, Button bottomArrow, MenuElement element, MenuEvent evt)
     {
         if (element != null && evt.Type == MenuEventType.Special && evt.SpecialValue == 4)
         {
-            float num = 3f;
+            float speed = 3f;
             if (element.gameObject.activeSelf)
             {
                 if (element == topArrow)
                 {
-                    table.Position -= new Vector2(0f, num * Time.deltaTime);
+                    table.Position -= new Vector2(0f, speed * Time.deltaTime);
                 }
                 else if (element == bottomArrow)
                 {
-                    table.Position += new Vector2(0f, num * Time.deltaTime);
+                    table.Position += new Vector2(0f, speed * Time.deltaTime);
                 }
             }
         }
-        bool activeSelf = topArrow.gameObject.activeSelf;
-        bool activeSelf2 = bottomArrow.gameObject.activeSelf;
-        bool flag = table.Position.y > 0f;
-        bool flag2 = table.Position.y < table.MaxPosition.y;
-        topArrow.gameObject.SetActive(flag);
-        bottomArrow.gameObject.SetActive(flag2);
-        if (!activeSelf && flag || !activeSelf2 && flag2)
+        bool topWasActive = topArrow.gameObject.activeSelf;
+        bool bottomWasActive = bottomArrow.gameObject.activeSelf;
+        bool showTop = table.Position.y > 0f;
+        bool showBottom = table.Position.y < table.MaxPosition.y;
+        topArrow.gameObject.SetActive(showTop);
+        bottomArrow.gameObject.SetActive(showBottom);
+        if (!topWasActive && showTop || !bottomWasActive && showBottom)
         {
             table.MenuManager.RetrieveElements();
         }
@@ -80,47 +76,47 @@ public class BfSoloMenuHelper
     public static void AnimateHideMenu(BfSoloMenu menu, ActionDelegate onFinish)
     {
 		Loading.Instance.Show(lockObject, 0, null);
-        Lock @lock = new Lock();
-        @lock.Block(menu);
-        @lock.Block(menu.gameObject);
+        Lock animationLock = new Lock();
+        animationLock.Block(menu);
+        animationLock.Block(menu.gameObject);
         menu.NotifyHideAnimationStarted();
         menu.AnimateHide(delegate
         {
-            @lock.Release(menu);
+            animationLock.Release(menu);
         });
         float time = 0.5f;
         TransformManager.Instance.StartGroup();
         Vector3[] floatingPosition = new Vector3[menu.FloatingObjects.Length];
         for (int i = 0; i < menu.FloatingObjects.Length; i++)
         {
-            if (!(menu.FloatingObjects[i] == null))
+            if (menu.FloatingObjects[i] != null)
             {
-                GameObject gameObject = menu.FloatingObjects[i];
-                floatingPosition[i] = gameObject.transform.localPosition;
-                Vector3 localPosition = gameObject.transform.localPosition;
+                GameObject floatingObject = menu.FloatingObjects[i];
+                floatingPosition[i] = floatingObject.transform.localPosition;
+                Vector3 localPosition = floatingObject.transform.localPosition;
                 Vector3 position = menu.transform.position;
-                float num = 2f;
-                float x = PositionHelper.GetSize(gameObject).x;
-                float x2 = PositionHelper.GetSize(MainMenuManager.Instance.MenuCamera).x;
-                if (x > 0.35f * x2)
+                float distance = 2f;
+                float objectWidth = PositionHelper.GetSize(floatingObject).x;
+                float cameraWidth = PositionHelper.GetSize(MainMenuManager.Instance.MenuCamera).x;
+                if (objectWidth > 0.35f * cameraWidth)
                 {
-                    num = 6f;
+                    distance = 6f;
                 }
-                Vector3 vector = Vector3.zero;
+                Vector3 offset = Vector3.zero;
                 if (localPosition.x > position.x)
                 {
-                    vector = num * Vector3.right;
+                    offset = distance * Vector3.right;
                 }
                 else
                 {
-                    vector = num * Vector3.left;
+                    offset = distance * Vector3.left;
                 }
                 BezierIntepolation2D bezier = new BezierIntepolation2D(new Vector2(0f, 0f), new Vector2(0.2f, -0.1f), new Vector2(0.5f, 0.5f), new Vector2(1f, 1f));
-                ST.LinearPositionTransformParam param = new ST.LinearPositionTransformParam(floatingPosition[i] + vector, 0.3f * time, true, delegate(float t)
+                ST.LinearPositionTransformParam param = new ST.LinearPositionTransformParam(floatingPosition[i] + offset, 0.3f * time, true, delegate(float t)
                 {
                     return bezier.GetValue(t).y;
                 });
-                TransformManager.Instance.AddTransform(gameObject, new ITransform[]	{	param	});
+                TransformManager.Instance.AddTransform(floatingObject, new ITransform[]	{	param	});
             }
         }
         ST.SpringScaleTransform paramTransform = new ST.SpringScaleTransform(Vector3.zero, 0.7f * time, 1.2f * Vector3.one, 0.3f, false);
@@ -130,14 +126,14 @@ public class BfSoloMenuHelper
             menu.FramePart.transform.localScale = Vector3.one;
             for (int j = 0; j < menu.FloatingObjects.Length; j++)
             {
-                if (!(menu.FloatingObjects[j] == null))
+                if (menu.FloatingObjects[j] != null)
                 {
                     menu.FloatingObjects[j].transform.localPosition = floatingPosition[j];
                 }
             }
-            @lock.Release(menu.gameObject);
+            animationLock.Release(menu.gameObject);
         });
-        @lock.SetOnUnlock(true, delegate
+        animationLock.SetOnUnlock(true, delegate
         {
             menu.NotifyHideAnimationFinished();
 			Loading.Instance.Hide(lockObject);
@@ -151,60 +147,59 @@ public class BfSoloMenuHelper
 	public static void AnimateShowMenu(BfSoloMenu menu, ActionDelegate onFinish = null)
     {
 		Loading.Instance.Show(lockObject, 0, null);
-        Lock @lock = new Lock();
-        @lock.Block(menu);
-        @lock.Block(menu.gameObject);
+        Lock animationLock = new Lock();
+        animationLock.Block(menu);
+        animationLock.Block(menu.gameObject);
         menu.NotifyShowAnimationStarted();
         menu.AnimateShow(delegate
         {
-            @lock.Release(menu);
+            animationLock.Release(menu);
         });
         float time = 0.9f;
         TransformManager.Instance.StartGroup();
         for (int i = 0; i < menu.FloatingObjects.Length; i++)
         {
-            if (!(menu.FloatingObjects[i] == null))
+            if (menu.FloatingObjects[i] != null)
             {
-                GameObject gameObject = menu.FloatingObjects[i];
-                Vector3 localPosition = gameObject.transform.localPosition;
-                Vector3 localPosition2 = gameObject.transform.localPosition;
+                GameObject floatingObject = menu.FloatingObjects[i];
+                Vector3 localPosition = floatingObject.transform.localPosition;
                 Vector3 position = menu.transform.position;
-                float num = 1.5f;
-                Vector3 vector = Vector3.zero;
-                if (localPosition2.x > position.x)
+                float distance = 1.5f;
+                Vector3 offset = Vector3.zero;
+                if (localPosition.x > position.x)
                 {
-                    vector = num * Vector3.right;
+                    offset = distance * Vector3.right;
                 }
                 else
                 {
-                    vector = num * Vector3.left;
+                    offset = distance * Vector3.left;
                 }
-                gameObject.transform.position += vector;
+                floatingObject.transform.position += offset;
                 BezierIntepolation2D bezier = new BezierIntepolation2D(new Vector2(0f, 0f), new Vector2(0.5f, 5f), new Vector2(0.9f, 1.05f), new Vector2(1f, 1f));
                 ST.LinearPositionTransformParam param = new ST.LinearPositionTransformParam(localPosition, 0.3f * time, true, delegate(float t)
                 {
                     return bezier.GetValue(t).y;
                 });
-                TransformManager.Instance.AddTransform(gameObject, new ITransform[]	{	param	});
+                TransformManager.Instance.AddTransform(floatingObject, new ITransform[]	{	param	});
             }
         }
         for (int j = 0; j < menu.FrameObjects.Length; j++)
         {
-            if (!(menu.FrameObjects[j] == null))
+            if (menu.FrameObjects[j] != null)
             {
                 Vector3 initScale = menu.FrameObjects[j].transform.localScale;
                 GameObject obj = menu.FrameObjects[j];
-                float y = menu.FrameObjects[j].transform.position.y;
-                float y2 = menu.transform.position.y;
-                float num2 = y - y2;
-                float num3 = -0.02f * num2;
-                ST.Wait param2 = new ST.Wait(0.07f + num3);
+                float frameY = menu.FrameObjects[j].transform.position.y;
+                float menuY = menu.transform.position.y;
+                float heightAboveMenu = frameY - menuY;
+                float extraDelay = -0.02f * heightAboveMenu;
+                ST.Wait wait = new ST.Wait(0.07f + extraDelay);
                 BezierIntepolation2D bezier = new BezierIntepolation2D(new Vector2(0f, 1f), new Vector2(0.3f, 1.3f), new Vector2(0.6f, 1.3f), new Vector2(1f, 1f));
-                ITransform param3 = TransformManagerHelper.CreateAnimateFloat(0f, 1f, 0.3f * time, delegate(float t)
+                ITransform bounce = TransformManagerHelper.CreateAnimateFloat(0f, 1f, 0.3f * time, delegate(float t)
                 {
                     obj.transform.localScale = bezier.GetValue(t).y * initScale;
                 });
-                TransformManager.Instance.AddTransform(menu.FrameObjects[j], new ITransform[]	{	param2, param3	});
+                TransformManager.Instance.AddTransform(menu.FrameObjects[j], new ITransform[]	{	wait, bounce	});
             }
         }
         menu.FramePart.transform.localScale = Vector3.zero;
@@ -212,9 +207,9 @@ public class BfSoloMenuHelper
         TransformManager.Instance.AddTransform(menu.FramePart, new ITransform[]	{	paramTransform	});
         TransformManager.Instance.FinishGroup(delegate
         {
-            @lock.Release(menu.gameObject);
+            animationLock.Release(menu.gameObject);
         });
-        @lock.SetOnUnlock(true, delegate
+        animationLock.SetOnUnlock(true, delegate
         {
             menu.NotifyShowAnimationFinished();
 			Loading.Instance.Hide(lockObject);
@@ -284,12 +279,12 @@ public class BfSoloMenuHelper
         {
             button.transform.localScale = scaleBezier.GetValue(t).y * initScale;
         }, null);
-        float num = UnityEngine.Random.Range(0.5f * angle, angle);
+        float tilt = UnityEngine.Random.Range(0.5f * angle, angle);
         if (UnityEngine.Random.value > 0.5f)
         {
-            num *= -1f;
+            tilt *= -1f;
         }
-        BezierIntepolation2D rotationBezier = new BezierIntepolation2D(new Vector2(0f, 0f), new Vector2(0.3f, num), new Vector2(0.6f, num), new Vector2(1f, 0f));
+        BezierIntepolation2D rotationBezier = new BezierIntepolation2D(new Vector2(0f, 0f), new Vector2(0.3f, tilt), new Vector2(0.6f, tilt), new Vector2(1f, 0f));
         TransformManagerHelper.AnimateFloat(0f, 1f, 0.26f, delegate(float t)
         {
             button.transform.localRotation = Quaternion.Euler(0f, 0f, rotationBezier.GetValue(t).y);
@@ -368,25 +363,25 @@ public class BfSoloMenuHelper
 
 	private static object lockObject = new object();
 	static private bool isDuringCachingVideoAds = false;
-	static ActionDelegate<bool> onVideoAddCached = null;
+	static ActionDelegate<bool> onVideoAdCached = null;
 	public static void CacheVideoAds(string placement, ActionDelegate<bool> onCached=null)
 	{
 		if (onCached != null)
 		{
-			if (onVideoAddCached == null)
-				onVideoAddCached = onCached;
+			if (onVideoAdCached == null)
+				onVideoAdCached = onCached;
 			else
-				onVideoAddCached += onCached;
+				onVideoAdCached += onCached;
 		}
 		if (isDuringCachingVideoAds)
 			return;
 		isDuringCachingVideoAds = true;
 		FyberAdsPlugin.Instance.RequestVideoAd(placement, delegate(bool success) {
 			isDuringCachingVideoAds = false;
-			var temp = onVideoAddCached;
-			onVideoAddCached = null;
-			if (temp != null)
-				temp(success);
+			var callbacks = onVideoAdCached;
+			onVideoAdCached = null;
+			if (callbacks != null)
+				callbacks(success);
 		});
 	}
 
@@ -418,7 +413,7 @@ public static class BfSoloSocial
 
 	public static void ReportProgress(int value, string id)
 	{
-		Social.ReportProgress(id, (double)value, null);
+		Social.ReportProgress(id, value, null);
 	}
 
 	static System.Action<bool> onAuthenticate = null;
