@@ -1059,7 +1059,7 @@ public class DynamicTable : MenuElement, DynamicTableListener
         onTargetFinished = onFinish;
         onTargetCanceled = onCancel;
         initTargetToPosition(this, position, FullPositionConstraint, out targetPosition, out fullTargetTime, out updateTarget);
-        NotifyTagetStarted();
+        NotifyTargetStarted();
     }
 
     /// <summary>
@@ -1590,11 +1590,11 @@ public class DynamicTable : MenuElement, DynamicTableListener
     /// <summary>
     /// Быстрая инициализация таблицы с регулярной сеткой одинакового размера для всех ячеек без padding.
     /// </summary>
-    /// <param name="columsCount"></param>
+    /// <param name="columnsCount"></param>
     /// <param name="rowsCount"></param>
-    public void InitializeRegularGrid(int columsCount, int rowsCount, float columnWidth, float rowHeight)
+    public void InitializeRegularGrid(int columnsCount, int rowsCount, float columnWidth, float rowHeight)
     {
-        SetDimension(columsCount, rowsCount);
+        SetDimension(columnsCount, rowsCount);
 
         for (int i = 0; i < RowsCount; ++i)
         {
@@ -1681,14 +1681,14 @@ public class DynamicTable : MenuElement, DynamicTableListener
     /// </summary>
     private void RecalculateAllPositions()
     {
-        RecalulateAllColumnsPositions();
+        RecalculateAllColumnsPositions();
         RecalculateAllRowsPositions();
     }
 
     /// <summary>
     /// Рассчитывает позиции всех столбцов.
     /// </summary>
-    private void RecalulateAllColumnsPositions()
+    private void RecalculateAllColumnsPositions()
     {
         // Example: widths 10 and 20, each with left padding 2 and no right padding. The centres
         // come out as 2 + 5 = 7 and 12 + 2 + 10 = 24.
@@ -1846,7 +1846,7 @@ public class DynamicTable : MenuElement, DynamicTableListener
         // reports its finish.
         onTargetFinished = null;
         initTargetOutOfBounds(this, FullPositionConstraint, out targetPosition, out fullTargetTime, out updateTarget);
-        NotifyTagetStarted();
+        NotifyTargetStarted();
     }
 
     /// <summary>
@@ -1862,12 +1862,12 @@ public class DynamicTable : MenuElement, DynamicTableListener
         targetTime = 0f;
         onTargetFinished = null;
         initTargetAfterRelease(this, initVelocity, FullPositionConstraint, out targetPosition, out fullTargetTime, out updateTarget);
-        NotifyTagetStarted();
+        NotifyTargetStarted();
     }
     #endregion
 
     #region PositionFunctions
-    private void NotifyTagetStarted()
+    private void NotifyTargetStarted()
     {
         for (int i = 0; i < listeners.Count; ++i)
             listeners[i].OnTargetStarted(targetPosition, fullTargetTime, updateTarget);
