@@ -2826,9 +2826,9 @@ public class DynamicTable : MenuElement, DynamicTableListener
         internalData.AllElementsShift = Vector2.zero;
         if (columnData.IsCentered)
         {
-            float leftEmpty, rightEmpty;
-            GetColumnEmptySpace(columnIndex, out leftEmpty, out rightEmpty);
-            float delta = 0.5f * (leftEmpty - rightEmpty);
+            float topEmpty, bottomEmpty;
+            GetColumnEmptySpace(columnIndex, out topEmpty, out bottomEmpty);
+            float delta = 0.5f * (topEmpty - bottomEmpty);
             internalData.AllElementsShift = new Vector3(0f, delta, 0f);
         }
     }
@@ -2845,9 +2845,9 @@ public class DynamicTable : MenuElement, DynamicTableListener
         internalData.AllElementsShift = Vector2.zero;
         if (rowData.IsCentered)
         {
-            float topEmpty, bottomEmpty;
-            GetRowEmptySpace(rowIndex, out topEmpty, out bottomEmpty);
-            float delta = 0.5f * (bottomEmpty - topEmpty);
+            float leftEmpty, rightEmpty;
+            GetRowEmptySpace(rowIndex, out leftEmpty, out rightEmpty);
+            float delta = 0.5f * (rightEmpty - leftEmpty);
             internalData.AllElementsShift = new Vector3(delta, 0f, 0f);
         }
     }
@@ -2858,10 +2858,10 @@ public class DynamicTable : MenuElement, DynamicTableListener
         bottomEmptySpace = 0f;
         // The flag becomes true once any filled cell is found. A column with no data gets zero on
         // both sides.
-        bool isColumnEmpty = false;
-        for (int i = 0; i < RowsCount && !isColumnEmpty; ++i)
-            isColumnEmpty = data[columnIndex][i] != null;
-        if (isColumnEmpty)
+        bool hasFilledCell = false;
+        for (int i = 0; i < RowsCount && !hasFilledCell; ++i)
+            hasFilledCell = data[columnIndex][i] != null;
+        if (hasFilledCell)
         {
             // Adds the full spans of the empty cells from each end, stopping at the first filled
             // cell.
@@ -2889,10 +2889,10 @@ public class DynamicTable : MenuElement, DynamicTableListener
         rightEmptySpace = 0f;
         // The flag becomes true once any filled cell is found. A row with no data gets zero on
         // both sides.
-        bool isRowEmpty = false;
-        for (int i = 0; i < ColumnsCount && !isRowEmpty; ++i)
-            isRowEmpty = data[i][rowIndex] != null;
-        if (isRowEmpty)
+        bool hasFilledCell = false;
+        for (int i = 0; i < ColumnsCount && !hasFilledCell; ++i)
+            hasFilledCell = data[i][rowIndex] != null;
+        if (hasFilledCell)
         {
             for (int i = 0; i < ColumnsCount; ++i)
             {
