@@ -109,10 +109,10 @@ public class Button : ProcedurallyAnimatedButton
 			return;
 		}
 		button.SetActive(true);
-		float num = ((!visible) ? 0f : 1f);
-		float a = renderer.color.a;
-		float fullTime2 = fullTime * Mathf.Abs(num - a);
-		TransformManagerHelper.AnimateFloat(a, num, fullTime2,
+		float targetAlpha = ((!visible) ? 0f : 1f);
+		float startAlpha = renderer.color.a;
+		float time = fullTime * Mathf.Abs(targetAlpha - startAlpha);
+		TransformManagerHelper.AnimateFloat(startAlpha, targetAlpha, time,
 		                                    new ActionDelegate<float>(delegate(float t)
                                       {
 			renderer.color = new Color(1f, 1f, 1f, t);
