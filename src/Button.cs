@@ -83,7 +83,7 @@ public class Button : ProcedurallyAnimatedButton
 	public void SetProgress(float progress)
 	{
 		this.progress = progress;
-		progressMaterial.SetFloat("_MaxAngle", 6.2831855f * progress - 3.1415927f);
+		progressMaterial.SetFloat("_MaxAngle", 2f * Mathf.PI * progress - Mathf.PI);
 		ProgresBar.SetActive(progress > 0f);
 	}
 
