@@ -46,9 +46,9 @@ public class DynamicTableHorizontalCarouselAlikeBehaviour : DynamicTableListener
 		// The correction is zeroed before MaxPosition is read, so it does not stack. The max limit
 		// becomes the last column's x, with y 0.
 		Table.MaxPositionCorrect = Vector2.zero;
-		var minPosition = Table.GetCellPosition(Table.ColumnsCount - 1, 0);
-		minPosition.y = 0.0f;
-		Table.MaxPositionCorrect = minPosition - Table.MaxPosition;
+		var maxPosition = Table.GetCellPosition(Table.ColumnsCount - 1, 0);
+		maxPosition.y = 0.0f;
+		Table.MaxPositionCorrect = maxPosition - Table.MaxPosition;
 	}
 
 	public override void OnPositionChanged(bool changeAfterModifyTable, Vector2 oldPosition)
