@@ -130,8 +130,8 @@ public class Slider : MenuElement
         Vector3 delta = MaxMarkerPosition.position - MinMarkerPosition.position;
         float len = delta.magnitude;
         Vector3 normalized = delta.normalized;
-        Vector3 posToMax = position - MinMarkerPosition.position;
-        NormalizeValue = Vector3.Dot(posToMax, normalized) / len;
+        Vector3 minToPosition = position - MinMarkerPosition.position;
+        NormalizeValue = Vector3.Dot(minToPosition, normalized) / len;
     }
     #endregion
 
