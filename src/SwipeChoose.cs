@@ -96,7 +96,7 @@ public class SwipeChoose : MenuElement
         CancelSwipeTransform();
         // Animates at speed 5 toward the target clamped to the valid range, and fires the chosen
         // event only when the list finishes.
-        SwipeTransform transform = new SwipeTransform(BoundPosition(number), 5);
+        SwipeTransform swipeTransform = new SwipeTransform(BoundPosition(number), 5);
         swipeTransformId = TransformManager.Instance.AddTransform(
             gameObject,
             (id, obj, t, tType) =>
@@ -108,7 +108,7 @@ public class SwipeChoose : MenuElement
                         onFinish();
                 }
             },
-            transform);
+            swipeTransform);
     }
     #endregion
 

@@ -427,7 +427,7 @@ public class SwipeChoose2 : MenuElement
         CancelSwipeTransform();
         // Set after the cancel, because the cancel clears it.
         isDuringSwipe = true;
-        SwipeTransform transform = new SwipeTransform(BoundPosition(position), 5);
+        SwipeTransform swipeTransform = new SwipeTransform(BoundPosition(position), 5);
         swipeTransformId = TransformManager.Instance.AddTransform(
             gameObject,
             (id, obj, t, tType) =>
@@ -440,7 +440,7 @@ public class SwipeChoose2 : MenuElement
                         onFinish();
                 }
             },
-            transform);
+            swipeTransform);
     }
     #endregion
 }
