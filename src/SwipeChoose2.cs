@@ -210,7 +210,7 @@ public class SwipeChoose2 : MenuElement
     public override void ProcessCompountEvent(MenuElement element, MenuEvent evt)
     {
         if(element == Detector && !Continuous) {
-            if(evt.Type == MenuEventType.Special && evt.SpecialValue == SPECIAL_EVENT_CHOOSEN) {
+            if(evt.Type == MenuEventType.Special && evt.SpecialValue == SwipeDetector.SPECIAL_EVENT_SWIPE) {
                 // A negative swipe length means the next item.
                 if(Detector.Length < 0) {
                     MoveToNextObject(null);
