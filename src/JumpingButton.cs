@@ -10,7 +10,7 @@ public class JumpingButton : ProcedurallyAnimatedButton
     /// </summary>
     public override void OnSpecialEvent(int value)
     {
-        if (value == 2)
+        if (value == BUTTON_CLICK_RELEASED)
         {
             // An empty Sound string means no sound is played.
             if (Sound != string.Empty)
