@@ -47,11 +47,11 @@ public class Button : ProcedurallyAnimatedButton
 	public override void OnSpecialEvent(int value)
 	{
 		base.OnSpecialEvent(value);
-		if (value == 0)
+		if (value == BUTTON_PRESSED)
 		{
 			SetState(State.Pressed, true);
 		}
-		else if (value == 1)
+		else if (value == BUTTON_RELEASED)
 		{
 			SetState(State.Normal, true);
 		}

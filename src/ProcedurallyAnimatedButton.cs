@@ -8,8 +8,8 @@ public class ProcedurallyAnimatedButton : MenuElement
 {
 	public const int BUTTON_CLICK_RELEASED = 2;
 
-	private const int BUTTON_PRESSED = 0;
-	private const int BUTTON_RELEASED = 1;
+	protected const int BUTTON_PRESSED = 0;
+	protected const int BUTTON_RELEASED = 1;
 	private const int BUTTON_HELD = 4;
 	private const float PressedScale = 0.9f;
 
