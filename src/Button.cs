@@ -47,11 +47,11 @@ public class Button : ProcedurallyAnimatedButton
 	public override void OnSpecialEvent(int value)
 	{
 		base.OnSpecialEvent(value);
-		if (value == 0)
+		if (value == BUTTON_PRESSED)
 		{
 			SetState(State.Pressed, true);
 		}
-		else if (value == 1)
+		else if (value == BUTTON_RELEASED)
 		{
 			SetState(State.Normal, true);
 		}
@@ -83,7 +83,7 @@ public class Button : ProcedurallyAnimatedButton
 	public void SetProgress(float progress)
 	{
 		this.progress = progress;
-		progressMaterial.SetFloat("_MaxAngle", 6.2831855f * progress - 3.1415927f);
+		progressMaterial.SetFloat("_MaxAngle", 2f * Mathf.PI * progress - Mathf.PI);
 		ProgresBar.SetActive(progress > 0f);
 	}
 
@@ -109,10 +109,10 @@ public class Button : ProcedurallyAnimatedButton
 			return;
 		}
 		button.SetActive(true);
-		float num = ((!visible) ? 0f : 1f);
-		float a = renderer.color.a;
-		float fullTime2 = fullTime * Mathf.Abs(num - a);
-		TransformManagerHelper.AnimateFloat(a, num, fullTime2,
+		float targetAlpha = ((!visible) ? 0f : 1f);
+		float startAlpha = renderer.color.a;
+		float time = fullTime * Mathf.Abs(targetAlpha - startAlpha);
+		TransformManagerHelper.AnimateFloat(startAlpha, targetAlpha, time,
 		                                    new ActionDelegate<float>(delegate(float t)
                                       {
 			renderer.color = new Color(1f, 1f, 1f, t);

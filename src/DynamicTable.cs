@@ -1059,7 +1059,7 @@ public class DynamicTable : MenuElement, DynamicTableListener
         onTargetFinished = onFinish;
         onTargetCanceled = onCancel;
         initTargetToPosition(this, position, FullPositionConstraint, out targetPosition, out fullTargetTime, out updateTarget);
-        NotifyTagetStarted();
+        NotifyTargetStarted();
     }
 
     /// <summary>
@@ -1590,11 +1590,11 @@ public class DynamicTable : MenuElement, DynamicTableListener
     /// <summary>
     /// Быстрая инициализация таблицы с регулярной сеткой одинакового размера для всех ячеек без padding.
     /// </summary>
-    /// <param name="columsCount"></param>
+    /// <param name="columnsCount"></param>
     /// <param name="rowsCount"></param>
-    public void InitializeRegularGrid(int columsCount, int rowsCount, float columnWidth, float rowHeight)
+    public void InitializeRegularGrid(int columnsCount, int rowsCount, float columnWidth, float rowHeight)
     {
-        SetDimension(columsCount, rowsCount);
+        SetDimension(columnsCount, rowsCount);
 
         for (int i = 0; i < RowsCount; ++i)
         {
@@ -1681,14 +1681,14 @@ public class DynamicTable : MenuElement, DynamicTableListener
     /// </summary>
     private void RecalculateAllPositions()
     {
-        RecalulateAllColumnsPositions();
+        RecalculateAllColumnsPositions();
         RecalculateAllRowsPositions();
     }
 
     /// <summary>
     /// Рассчитывает позиции всех столбцов.
     /// </summary>
-    private void RecalulateAllColumnsPositions()
+    private void RecalculateAllColumnsPositions()
     {
         // Example: widths 10 and 20, each with left padding 2 and no right padding. The centres
         // come out as 2 + 5 = 7 and 12 + 2 + 10 = 24.
@@ -1846,7 +1846,7 @@ public class DynamicTable : MenuElement, DynamicTableListener
         // reports its finish.
         onTargetFinished = null;
         initTargetOutOfBounds(this, FullPositionConstraint, out targetPosition, out fullTargetTime, out updateTarget);
-        NotifyTagetStarted();
+        NotifyTargetStarted();
     }
 
     /// <summary>
@@ -1862,12 +1862,12 @@ public class DynamicTable : MenuElement, DynamicTableListener
         targetTime = 0f;
         onTargetFinished = null;
         initTargetAfterRelease(this, initVelocity, FullPositionConstraint, out targetPosition, out fullTargetTime, out updateTarget);
-        NotifyTagetStarted();
+        NotifyTargetStarted();
     }
     #endregion
 
     #region PositionFunctions
-    private void NotifyTagetStarted()
+    private void NotifyTargetStarted()
     {
         for (int i = 0; i < listeners.Count; ++i)
             listeners[i].OnTargetStarted(targetPosition, fullTargetTime, updateTarget);
@@ -2826,9 +2826,9 @@ public class DynamicTable : MenuElement, DynamicTableListener
         internalData.AllElementsShift = Vector2.zero;
         if (columnData.IsCentered)
         {
-            float leftEmpty, rightEmpty;
-            GetColumnEmptySpace(columnIndex, out leftEmpty, out rightEmpty);
-            float delta = 0.5f * (leftEmpty - rightEmpty);
+            float topEmpty, bottomEmpty;
+            GetColumnEmptySpace(columnIndex, out topEmpty, out bottomEmpty);
+            float delta = 0.5f * (topEmpty - bottomEmpty);
             internalData.AllElementsShift = new Vector3(0f, delta, 0f);
         }
     }
@@ -2845,9 +2845,9 @@ public class DynamicTable : MenuElement, DynamicTableListener
         internalData.AllElementsShift = Vector2.zero;
         if (rowData.IsCentered)
         {
-            float topEmpty, bottomEmpty;
-            GetRowEmptySpace(rowIndex, out topEmpty, out bottomEmpty);
-            float delta = 0.5f * (bottomEmpty - topEmpty);
+            float leftEmpty, rightEmpty;
+            GetRowEmptySpace(rowIndex, out leftEmpty, out rightEmpty);
+            float delta = 0.5f * (rightEmpty - leftEmpty);
             internalData.AllElementsShift = new Vector3(delta, 0f, 0f);
         }
     }
@@ -2858,10 +2858,10 @@ public class DynamicTable : MenuElement, DynamicTableListener
         bottomEmptySpace = 0f;
         // The flag becomes true once any filled cell is found. A column with no data gets zero on
         // both sides.
-        bool isColumnEmpty = false;
-        for (int i = 0; i < RowsCount && !isColumnEmpty; ++i)
-            isColumnEmpty = data[columnIndex][i] != null;
-        if (isColumnEmpty)
+        bool hasFilledCell = false;
+        for (int i = 0; i < RowsCount && !hasFilledCell; ++i)
+            hasFilledCell = data[columnIndex][i] != null;
+        if (hasFilledCell)
         {
             // Adds the full spans of the empty cells from each end, stopping at the first filled
             // cell.
@@ -2889,10 +2889,10 @@ public class DynamicTable : MenuElement, DynamicTableListener
         rightEmptySpace = 0f;
         // The flag becomes true once any filled cell is found. A row with no data gets zero on
         // both sides.
-        bool isRowEmpty = false;
-        for (int i = 0; i < ColumnsCount && !isRowEmpty; ++i)
-            isRowEmpty = data[i][rowIndex] != null;
-        if (isRowEmpty)
+        bool hasFilledCell = false;
+        for (int i = 0; i < ColumnsCount && !hasFilledCell; ++i)
+            hasFilledCell = data[i][rowIndex] != null;
+        if (hasFilledCell)
         {
             for (int i = 0; i < ColumnsCount; ++i)
             {
