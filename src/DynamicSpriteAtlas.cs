@@ -28,7 +28,7 @@ public abstract class DynamicSpriteAtlas
     /// This holds the inputs for Commit; it is emptied after Commit unless KeepTextureReferences is
     /// used.
     /// </summary>
-    private List<InputTexture> orygialTextures = new List<InputTexture>();
+    private List<InputTexture> originalTextures = new List<InputTexture>();
     private List<AtlasTexture> textures = new List<AtlasTexture>();
     private FilterMode filterMode = FilterMode.Bilinear;
     private Color clearColor = new Color(0f, 0f, 0f, 0f);
@@ -121,17 +121,17 @@ public abstract class DynamicSpriteAtlas
         {
             return InsertNextTexture(targetTexture, textures, texture);
         }
-        orygialTextures.Add(texture);
+        originalTextures.Add(texture);
 		return true;
     }
     
 	/// <summary>Tworzy atlas na podstawie teksturek dodanych poprzez AddTexture(), atlas zawiera textury rozlokowane w obrębie jednej większej textury</summary>
-    public bool Commit(TextureMemoryManagement oryginalMemoryManagement)
+    public bool Commit(TextureMemoryManagement originalMemoryManagement)
     {
         int targetWidth, targetHeight;
 
         bool possible;
-        GetTargetTextureSize(orygialTextures, MaxTextureSize, out possible, out targetWidth, out targetHeight);
+        GetTargetTextureSize(originalTextures, MaxTextureSize, out possible, out targetWidth, out targetHeight);
 
         // On failure the target texture, its sprite entries and the queued inputs are left untouched.
         if (!possible)
@@ -144,11 +144,11 @@ public abstract class DynamicSpriteAtlas
         textures.Clear();
         ResizeTargetTexture(targetWidth, targetHeight);
         ClearTargetTexture();
-        FillTargetTexture(targetTexture, orygialTextures, MaxTextureSize);
+        FillTargetTexture(targetTexture, originalTextures, MaxTextureSize);
 
         // Apply must follow all SetPixels calls, otherwise the GPU copy keeps the old pixels.
         targetTexture.Apply();
-        ManageOryginalTextures(oryginalMemoryManagement);
+        ManageOriginalTextures(originalMemoryManagement);
         
         targetTexture.filterMode = filterMode;
 		return true;
@@ -158,7 +158,7 @@ public abstract class DynamicSpriteAtlas
     public void StartBuildingAtlas(int atlasWidth, int atlasHeight)
     {
         isDuringAtlasBuilding = true;
-        orygialTextures.Clear();
+        originalTextures.Clear();
         textures.Clear();
 
         // An existing target of the same size is reused without clearing, so its old pixels stay
@@ -358,20 +358,20 @@ public abstract class DynamicSpriteAtlas
         targetTexture.filterMode = filterMode;
     }
     
-    private void ManageOryginalTextures(TextureMemoryManagement memoryManagement)
+    private void ManageOriginalTextures(TextureMemoryManagement memoryManagement)
     {
         // The source textures are destroyed, so callers must not use them after Commit.
         if (memoryManagement == TextureMemoryManagement.UnloadTextures)
         {
-            for (int i = 0; i < orygialTextures.Count; ++i)
+            for (int i = 0; i < originalTextures.Count; ++i)
             {
-                UnityEngine.Object.Destroy(orygialTextures[i].Texture);
+                UnityEngine.Object.Destroy(originalTextures[i].Texture);
             }
         }
 
         if (memoryManagement != TextureMemoryManagement.KeepTextureReferences)
         {
-            orygialTextures.Clear();
+            originalTextures.Clear();
         }
     }
 	
