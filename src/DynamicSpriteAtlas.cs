@@ -295,11 +295,9 @@ public abstract class DynamicSpriteAtlas
 
         if (sizeReduction != 1)
         {
-            int outWidth = textureWidth;
-            int outHeight = textureHeight;
             int pixelStepSize = sizeReduction;
-            int outWidthDividedByPixelStepSize = outWidth / pixelStepSize;
-            int outHeightDividedByPixelStepSize = outHeight / pixelStepSize;
+            int outWidthDividedByPixelStepSize = textureWidth / pixelStepSize;
+            int outHeightDividedByPixelStepSize = textureHeight / pixelStepSize;
 
             Color[] newTexturePixels = new Color[outWidthDividedByPixelStepSize * outHeightDividedByPixelStepSize];
 
