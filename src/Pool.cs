@@ -161,14 +161,14 @@ public class GameObjectWithScriptPool<T> : AbstractPool <T> where T : Component 
 
 public class PrefabComponentPool<T> : AbstractPool <T> where T : Component {
 	
-	private GameObject oryginal;
+	private GameObject original;
 	private Transform root;
 	private Transform popRoot;
 
-	public PrefabComponentPool(GameObject oryginal, Transform root, Transform popRoot = null) : base()
+	public PrefabComponentPool(GameObject original, Transform root, Transform popRoot = null) : base()
 	{
 		this.root = root;
-		this.oryginal = oryginal;
+		this.original = original;
 		this.popRoot = popRoot;
 	}
 	
@@ -176,11 +176,11 @@ public class PrefabComponentPool<T> : AbstractPool <T> where T : Component {
 	{
 		// Instances start inactive under root and are only activated on Pop. GetComponent returns
 		// null if the prefab has no T.
-		var go = GameObject.Instantiate(oryginal) as GameObject;
+		var go = GameObject.Instantiate(original) as GameObject;
 		go.transform.parent = root;
 		go.SetActive(false);
 		// CreatedCount is already incremented, so the first instance is named "<prefab name>_1".
-		go.name = oryginal.name + "_" + CreatedCount;
+		go.name = original.name + "_" + CreatedCount;
 		return go.GetComponent<T>();
 	}
 
