@@ -211,19 +211,19 @@ public class GridTexture : MonoBehaviour
 	/// </summary>
 	public void ResizeColumnToBePixelPerfect(int columnIndex, int columnToResizeIndex, Camera camera2D, int screenPixelWidth, bool resize = true)
 	{
-		float cameraPixelWidth = camera2D.GetSize().x;
+		float cameraWorldWidth = camera2D.GetSize().x;
 
 		// Get texture information.
 		float textureWidth = GetComponent<Renderer>().sharedMaterial.mainTexture.width * Mathf.Abs(UVx[columnIndex + 1] - UVx[columnIndex]);
 
 		// Get where the edge of the texture is.
-		float textureScreenWidth = transform.lossyScale.x * ColumnWidths[columnIndex] * screenPixelWidth / cameraPixelWidth;
+		float textureScreenWidth = transform.lossyScale.x * ColumnWidths[columnIndex] * screenPixelWidth / cameraWorldWidth;
 
 		// Get the difference between the two widths.
 		float textureWidthDifference = textureWidth - textureScreenWidth;
 
 		// Convert this into the difference in screen width.
-		float screenWidthDifference = textureWidthDifference * cameraPixelWidth / screenPixelWidth;
+		float screenWidthDifference = textureWidthDifference * cameraWorldWidth / screenPixelWidth;
 
 		// Take the minimum of this value and the weight of the texture this is going to resize into.
 		float resizeWidth = Mathf.Min(screenWidthDifference / transform.lossyScale.x, ColumnWidths[columnToResizeIndex]);
@@ -250,19 +250,19 @@ public class GridTexture : MonoBehaviour
 	/// </summary>
 	public void ResizeRowToBePixelPerfect(int rowIndex, int rowToResizeIndex, Camera camera2D, int screenPixelHeight, bool resize = true)
 	{
-		float cameraPixelHeight = camera2D.GetSize().y;
+		float cameraWorldHeight = camera2D.GetSize().y;
 
 		// Get texture information.
 		float textureHeight = GetComponent<Renderer>().sharedMaterial.mainTexture.height * Mathf.Abs(UVy[rowIndex + 1] - UVy[rowIndex]);
 
 		// Get where the edge of the texture is.
-		float textureScreenHeight = transform.lossyScale.y * RowHeights[rowIndex] * screenPixelHeight / cameraPixelHeight;
+		float textureScreenHeight = transform.lossyScale.y * RowHeights[rowIndex] * screenPixelHeight / cameraWorldHeight;
 
 		// Get the difference between the two heights.
 		float textureHeightDifference = textureHeight - textureScreenHeight;
 
 		// Convert this into the difference in screen height.
-		float screenHeightDifference = textureHeightDifference * cameraPixelHeight / screenPixelHeight;
+		float screenHeightDifference = textureHeightDifference * cameraWorldHeight / screenPixelHeight;
 
 		// Take the minimum of this value and the weight of the texture this is going to resize into.
 		float resizeHeight = Mathf.Min(screenHeightDifference / transform.lossyScale.y, RowHeights[rowToResizeIndex]);
