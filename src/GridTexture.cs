@@ -378,19 +378,19 @@ public class GridTexture : MonoBehaviour
 	{
 		float columnCoord = 1.0f / ColumnWidths.Length;
 		float rowCoord = 1.0f / RowHeights.Count;
-		int verticesInColumn = ColumnWidths.Length + 1;
-		int verticesInRow = RowHeights.Count + 1;
+		int verticesInRow = ColumnWidths.Length + 1;
+		int verticesInColumn = RowHeights.Count + 1;
 
 		// New arrays sized from the current counts, so this also restores the length rule between
 		// UVs and rows or columns.
-		UVy = new List<float>(new float[verticesInRow]);
-		UVx = new float[verticesInColumn];
+		UVy = new List<float>(new float[verticesInColumn]);
+		UVx = new float[verticesInRow];
 
 		// Set the y coords.
-		for (var i = 0; i < verticesInRow; i++)
+		for (var i = 0; i < verticesInColumn; i++)
 		{
 			// Endpoints are set exactly rather than computed to avoid float drift.
-			if (i == verticesInRow - 1) 
+			if (i == verticesInColumn - 1) 
 			{
 				UVy[i] = 0.0f;
 			}
@@ -405,9 +405,9 @@ public class GridTexture : MonoBehaviour
 		}
 
 		// Set the x coords.
-		for (var i = 0; i < verticesInColumn; i++)
+		for (var i = 0; i < verticesInRow; i++)
 		{
-			if (i == verticesInColumn - 1)
+			if (i == verticesInRow - 1)
 			{
 				UVx[i] = 1.0f;
 			}
