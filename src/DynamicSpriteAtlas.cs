@@ -284,8 +284,8 @@ public abstract class DynamicSpriteAtlas
         float textureWidthFloat = texture.Texture.width / sizeReduction;
         float textureHeightFloat = texture.Texture.height / sizeReduction;
 
-        float targetWidthFloat = (float)targetTexture.width;
-        float targetHeightFloat = (float)targetTexture.height;
+        float targetWidthFloat = targetTexture.width;
+        float targetHeightFloat = targetTexture.height;
 
         Color[] texturePixels = texture.Texture.GetPixels(0, 0, texture.Texture.width, texture.Texture.height);
         int textureWidth = texture.Texture.width;

@@ -400,7 +400,7 @@ public class GridTexture : MonoBehaviour
 			}
 			else 
 			{
-				UVy[i] = 1.0f - (rowCoord * (float)i);
+				UVy[i] = 1.0f - (rowCoord * i);
 			}
 		}
 
@@ -417,7 +417,7 @@ public class GridTexture : MonoBehaviour
 			}
 			else 
 			{
-				UVx[i] = columnCoord * (float)i;
+				UVx[i] = columnCoord * i;
 			}
 		}
 	}

@@ -33,7 +33,7 @@ public static class TextureEffectHelper
 		GameObject renderPlane = UnityEngine.Object.Instantiate(Resources.Load("MiraRioRenderPlane") as GameObject, 
 			new Vector3(1000, 10000, 10000), Quaternion.identity) as GameObject;
 
-		float aspect = (float)(texture.width) / (float)(texture.height); 
+		float aspect = (float)texture.width / texture.height; 
 		// Scales the plane width to the texture's aspect ratio; a 512x256 texture gives a scale of
 		// 2 x 1.
 		renderPlane.transform.localScale = new Vector3(aspect, 1, 1);
