@@ -20,12 +20,12 @@ public static class PositionHelper3D
 		obj.transform.position += translationX;
 		
 		// center object in screen
-		Vector3 oldPosition2 = 0.25f * (corners[0].transform.position + corners[1].transform.position + corners[2].transform.position + corners[3].transform.position);
-		Vector3 newPosition2 = camera.transform.position + newRelativeDepth*camera.transform.forward
+		Vector3 movedPosition = 0.25f * (corners[0].transform.position + corners[1].transform.position + corners[2].transform.position + corners[3].transform.position);
+		Vector3 newPosition = camera.transform.position + newRelativeDepth*camera.transform.forward
 									+ (screenPosition.y-0.5f)*2f*Mathf.Tan(0.5f*Mathf.Deg2Rad*camera.fov)*newRelativeDepth*camera.transform.up
 									+ (screenPosition.x-0.5f)*camera.aspect*2f*Mathf.Tan(0.5f*Mathf.Deg2Rad*camera.fov)*newRelativeDepth*camera.transform.right;
 		
-		Vector3 translationY = newPosition2 - oldPosition2;
+		Vector3 translationY = newPosition - movedPosition;
 		obj.transform.position += translationY;
 	}
 }
