@@ -211,19 +211,19 @@ public class GridTexture : MonoBehaviour
 	/// </summary>
 	public void ResizeColumnToBePixelPerfect(int columnIndex, int columnToResizeIndex, Camera camera2D, int screenPixelWidth, bool resize = true)
 	{
-		float cameraPixelWidth = camera2D.GetSize().x;
+		float cameraWorldWidth = camera2D.GetSize().x;
 
 		// Get texture information.
 		float textureWidth = GetComponent<Renderer>().sharedMaterial.mainTexture.width * Mathf.Abs(UVx[columnIndex + 1] - UVx[columnIndex]);
 
 		// Get where the edge of the texture is.
-		float textureScreenWidth = transform.lossyScale.x * ColumnWidths[columnIndex] * screenPixelWidth / cameraPixelWidth;
+		float textureScreenWidth = transform.lossyScale.x * ColumnWidths[columnIndex] * screenPixelWidth / cameraWorldWidth;
 
 		// Get the difference between the two widths.
 		float textureWidthDifference = textureWidth - textureScreenWidth;
 
 		// Convert this into the difference in screen width.
-		float screenWidthDifference = textureWidthDifference * cameraPixelWidth / screenPixelWidth;
+		float screenWidthDifference = textureWidthDifference * cameraWorldWidth / screenPixelWidth;
 
 		// Take the minimum of this value and the weight of the texture this is going to resize into.
 		float resizeWidth = Mathf.Min(screenWidthDifference / transform.lossyScale.x, ColumnWidths[columnToResizeIndex]);
@@ -250,19 +250,19 @@ public class GridTexture : MonoBehaviour
 	/// </summary>
 	public void ResizeRowToBePixelPerfect(int rowIndex, int rowToResizeIndex, Camera camera2D, int screenPixelHeight, bool resize = true)
 	{
-		float cameraPixelHeight = camera2D.GetSize().y;
+		float cameraWorldHeight = camera2D.GetSize().y;
 
 		// Get texture information.
 		float textureHeight = GetComponent<Renderer>().sharedMaterial.mainTexture.height * Mathf.Abs(UVy[rowIndex + 1] - UVy[rowIndex]);
 
 		// Get where the edge of the texture is.
-		float textureScreenHeight = transform.lossyScale.y * RowHeights[rowIndex] * screenPixelHeight / cameraPixelHeight;
+		float textureScreenHeight = transform.lossyScale.y * RowHeights[rowIndex] * screenPixelHeight / cameraWorldHeight;
 
 		// Get the difference between the two heights.
 		float textureHeightDifference = textureHeight - textureScreenHeight;
 
 		// Convert this into the difference in screen height.
-		float screenHeightDifference = textureHeightDifference * cameraPixelHeight / screenPixelHeight;
+		float screenHeightDifference = textureHeightDifference * cameraWorldHeight / screenPixelHeight;
 
 		// Take the minimum of this value and the weight of the texture this is going to resize into.
 		float resizeHeight = Mathf.Min(screenHeightDifference / transform.lossyScale.y, RowHeights[rowToResizeIndex]);
@@ -378,19 +378,19 @@ public class GridTexture : MonoBehaviour
 	{
 		float columnCoord = 1.0f / ColumnWidths.Length;
 		float rowCoord = 1.0f / RowHeights.Count;
-		int verticesInColumn = ColumnWidths.Length + 1;
-		int verticesInRow = RowHeights.Count + 1;
+		int verticesInRow = ColumnWidths.Length + 1;
+		int verticesInColumn = RowHeights.Count + 1;
 
 		// New arrays sized from the current counts, so this also restores the length rule between
 		// UVs and rows or columns.
-		UVy = new List<float>(new float[verticesInRow]);
-		UVx = new float[verticesInColumn];
+		UVy = new List<float>(new float[verticesInColumn]);
+		UVx = new float[verticesInRow];
 
 		// Set the y coords.
-		for (var i = 0; i < verticesInRow; i++)
+		for (var i = 0; i < verticesInColumn; i++)
 		{
 			// Endpoints are set exactly rather than computed to avoid float drift.
-			if (i == verticesInRow - 1) 
+			if (i == verticesInColumn - 1) 
 			{
 				UVy[i] = 0.0f;
 			}
@@ -400,14 +400,14 @@ public class GridTexture : MonoBehaviour
 			}
 			else 
 			{
-				UVy[i] = 1.0f - (rowCoord * (float)i);
+				UVy[i] = 1.0f - (rowCoord * i);
 			}
 		}
 
 		// Set the x coords.
-		for (var i = 0; i < verticesInColumn; i++)
+		for (var i = 0; i < verticesInRow; i++)
 		{
-			if (i == verticesInColumn - 1)
+			if (i == verticesInRow - 1)
 			{
 				UVx[i] = 1.0f;
 			}
@@ -417,7 +417,7 @@ public class GridTexture : MonoBehaviour
 			}
 			else 
 			{
-				UVx[i] = columnCoord * (float)i;
+				UVx[i] = columnCoord * i;
 			}
 		}
 	}
