@@ -64,7 +64,7 @@ public class StandardRemoteFileDownloadQueue : RemoteFileDownloadQueue
     /// </summary>
     public override void EndModify()
     {
-        CancelOutOfDataDownloads();
+        CancelOutOfDateDownloads();
         SortQueue();
         RunDownloads();
     }
@@ -143,7 +143,7 @@ public class StandardRemoteFileDownloadQueue : RemoteFileDownloadQueue
         return data1.FileName.CompareTo(data2.FileName);
     }
 
-    private void CancelOutOfDataDownloads()
+    private void CancelOutOfDateDownloads()
     {
         for (int i=0;i<currentDownloadsToCancel.Count;i++)
         {
