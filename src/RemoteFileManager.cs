@@ -963,10 +963,10 @@ public class RemoteFileManager
 				debugData.DownloadQueue.SetValue(items[j], i);
 			}
 
-			var if_items = allDownloadQueues[i].GetCurrentDownloads();
-			for (int j = 0; j < if_items.Count; ++j)
+			var downloadingItems = allDownloadQueues[i].GetCurrentDownloads();
+			for (int j = 0; j < downloadingItems.Count; ++j)
 			{
-				debugData.CurrentDownloads.SetValue(if_items[j], i);
+				debugData.CurrentDownloads.SetValue(downloadingItems[j], i);
 			}
 		}
 	}
