@@ -1055,7 +1055,7 @@ public class RemoteFileManager
 			return 1;
 		}
 
-		return (float) currentSize / (float) totalSize;
+		return (float) currentSize / totalSize;
 	}
 	#endregion
 
