@@ -233,7 +233,7 @@ public abstract class RemoteFileBundledUnpacker
 			fullSize = 1;
 		}
 
-		long downloadedSize = 0;
+		long unpackedSize = 0;
 		float previousProgress = 0;
 
 		if (allDefinitions.Count > 0)
@@ -283,9 +283,9 @@ public abstract class RemoteFileBundledUnpacker
 			// the one being worked on.
 			status.CurrentFile = allDefinitions[i].FileName;
 
-			downloadedSize += allDefinitions[i].Size;
+			unpackedSize += allDefinitions[i].Size;
 			// Sizes 30 and 70 give Progress 0.3, then 1.0.
-			status.Progress = (float)downloadedSize / fullSize;
+			status.Progress = (float)unpackedSize / fullSize;
 
 			// Yields a frame only when progress has moved by at least AsyncResolution. With the
 			// default 0.04 and 100 equal files, that is about every fourth file, so small files
