@@ -172,7 +172,7 @@ public static class RemoteFileXmlHelper
             InsertElementWithValue(document, node, CUSTOM_DATA_XML_TAG, definition.CustomData);
         // 100 is treated as the default priority and is not written. A reader that does not
         // default to 100 would read such files back differently.
-        if (definition.Priority != 100)
+        if (definition.Priority != RemoteFileDefinition.DefaultPriority)
             InsertElementWithValue(document, node, PRIORITY_XML_TAG, definition.Priority.ToString());
         // A negative MinAppVersion is not written, so the reader keeps its own default.
         if (definition.MinAppVersion>=0)
