@@ -21,7 +21,7 @@ public class XmlRemoteFileDefinitionSource: RemoteFileDefinitionSource {
 	
 	// -- RECOGNISION --
 	private int bundledVersion;
-	private BundledVersionRecognision bundled;
+	private BundledVersionRecognision bundledVersionRecognision;
 	
 	/// <summary>
 	/// Bundled versions come from a second XML keyed by file name; files missing from it keep their
@@ -33,7 +33,7 @@ public class XmlRemoteFileDefinitionSource: RemoteFileDefinitionSource {
 		
 		// Placeholder only; in ReadFromSeparateXml mode this field is never read.
 		bundledVersion = -2;
-		bundled = BundledVersionRecognision.ReadFromSeparateXml;
+		bundledVersionRecognision = BundledVersionRecognision.ReadFromSeparateXml;
 	}
 		
 	public XmlRemoteFileDefinitionSource(string definitionSource, int bundledVersion) {
@@ -41,7 +41,7 @@ public class XmlRemoteFileDefinitionSource: RemoteFileDefinitionSource {
 		this.bundledSource = null;
 		
 		this.bundledVersion = bundledVersion;
-		bundled = BundledVersionRecognision.ConstantValue;
+		bundledVersionRecognision = BundledVersionRecognision.ConstantValue;
 	}
 	
 	/// <summary>
@@ -52,7 +52,7 @@ public class XmlRemoteFileDefinitionSource: RemoteFileDefinitionSource {
 		this.definitionSource = definitionSource;
 		this.bundledSource = null;
 		
-		bundled = BundledVersionRecognision.SameAsRemoteVersion;
+		bundledVersionRecognision = BundledVersionRecognision.SameAsRemoteVersion;
 	}
 	
 	public override List<RemoteFileDefinition> GetRemoteDefinitions() {
@@ -65,7 +65,7 @@ public class XmlRemoteFileDefinitionSource: RemoteFileDefinitionSource {
 		// nothing.
 		Dictionary<string, int> bundledVersions = (this.bundledSource != null) ? RemoteFileXmlHelper.ParseBundledXml(bundledSource) : new Dictionary<string, int>();
 		
-		if(bundled == BundledVersionRecognision.ReadFromSeparateXml) {
+		if(bundledVersionRecognision == BundledVersionRecognision.ReadFromSeparateXml) {
 		
 			for(int i = 0; i < definitions.Count; ++i) {
 				// Names are matched exactly against the bundled map keys.
@@ -74,14 +74,14 @@ public class XmlRemoteFileDefinitionSource: RemoteFileDefinitionSource {
 				}
 			}
 			
-		} else if(bundled == BundledVersionRecognision.ConstantValue) { 
+		} else if(bundledVersionRecognision == BundledVersionRecognision.ConstantValue) { 
 		
 			// read all from the same value
 			for(int i = 0; i < definitions.Count; ++i) {
 				definitions[i].BundledVersion = this.bundledVersion;
 			}
 			
-		} else if(bundled == BundledVersionRecognision.SameAsRemoteVersion) {
+		} else if(bundledVersionRecognision == BundledVersionRecognision.SameAsRemoteVersion) {
 		
 			for(int i = 0; i < definitions.Count; ++i) {
 				// Copies per file, so each definition ends up UpToDate unless DownloadedVersion
