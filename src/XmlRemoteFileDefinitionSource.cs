@@ -57,13 +57,13 @@ public class XmlRemoteFileDefinitionSource: RemoteFileDefinitionSource {
 	
 	public override List<RemoteFileDefinition> GetRemoteDefinitions() {
 		
-		string defSource = FileHelper.ReadAllText(definitionSource);
-		string bundledSource = (this.bundledSource != null) ? FileHelper.ReadAllText(this.bundledSource) : null;
+		string definitionXml = FileHelper.ReadAllText(definitionSource);
+		string bundledXml = (this.bundledSource != null) ? FileHelper.ReadAllText(this.bundledSource) : null;
 	
-		List<RemoteFileDefinition> definitions = RemoteFileXmlHelper.ParseFileDefinitionsFromXml(defSource);
+		List<RemoteFileDefinition> definitions = RemoteFileXmlHelper.ParseFileDefinitionsFromXml(definitionXml);
 		// Without a bundled source an empty map is used, so the lookup loop below simply matches
 		// nothing.
-		Dictionary<string, int> bundledVersions = (this.bundledSource != null) ? RemoteFileXmlHelper.ParseBundledXml(bundledSource) : new Dictionary<string, int>();
+		Dictionary<string, int> bundledVersions = (this.bundledSource != null) ? RemoteFileXmlHelper.ParseBundledXml(bundledXml) : new Dictionary<string, int>();
 		
 		if(bundledVersionRecognision == BundledVersionRecognision.ReadFromSeparateXml) {
 		
