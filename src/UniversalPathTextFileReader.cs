@@ -14,11 +14,11 @@ public static class UniversalPathTextFileReader
 		string[] paths = FileHelper.GetDefaultAdditionlResourcesPaths();
 		for(int i=0; i<paths.Length; i++)
 		{
-			string url = Path.Combine(paths[i], fileName);
-			FileInfo info = new FileInfo(url);
+			string filePath = Path.Combine(paths[i], fileName);
+			FileInfo info = new FileInfo(filePath);
 			if(info != null && info.Exists)
 			{
-				StreamReader rdr = new StreamReader(url);
+				StreamReader rdr = new StreamReader(filePath);
 				string contents = rdr.ReadToEnd();
 				rdr.Close();
 				
