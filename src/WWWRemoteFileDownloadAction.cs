@@ -77,20 +77,20 @@ public class WWWRemoteFileDownloadAction : RemoteFileDownloadAction {
             var dest = new System.IO.FileStream(this.tempFileName, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.ReadWrite, System.IO.FileShare.None);
 
             var length = (int)src.Length;
-            var p = 0;
+            var written = 0;
 
             var buffer = new byte[BufferSize];
             while (true) {
                 // Writes at most one buffer per frame; 2621440 bytes go as 1048576, 1048576, then
                 // 524288. Empty data makes one zero-length write.
-                var chunkSize = Math.Min(BufferSize, (length - p));
+                var chunkSize = Math.Min(BufferSize, (length - written));
 
                 src.Read(buffer, 0, chunkSize);
                 dest.Write(buffer, 0, chunkSize);
 
-                p += chunkSize;
+                written += chunkSize;
 
-                if (p >= length) break;
+                if (written >= length) break;
 
                 yield return 0;
             }
