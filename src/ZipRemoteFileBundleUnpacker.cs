@@ -19,19 +19,19 @@ public class ZipRemoteFileBundleUnpacker : RemoteFileBundledUnpacker {
 		
 		// Tagged files are stored in the archive as "<name>.zip" and need a second extraction
 		// step.
-		bool unpackToMemory = definition.Tags.Contains("bundled-compressed");
+		bool isCompressed = definition.Tags.Contains("bundled-compressed");
 		
-		string remoteName = unpackToMemory ? definition.FileName + ".zip" : definition.FileName;
+		string remoteName = isCompressed ? definition.FileName + ".zip" : definition.FileName;
 		// The outer zip is written beside the target as "<target>test.zip", then removed after the
 		// inner extraction.
-		string unpackName = unpackToMemory ? targetFileName + "test.zip" : targetFileName;
+		string unpackName = isCompressed ? targetFileName + "test.zip" : targetFileName;
 		
 		try {	
 			CreateDirIfNotExist(Path.GetDirectoryName(unpackName)); // to unpack in directory ...
 			string fullName = zip.GetFullFileName(remoteName);
 			zip.Unpack(fullName, unpackName);
 			
-			if(unpackToMemory) {
+			if(isCompressed) {
 				bool diskSpaceEnough;
 				// The inner archive is extracted from the temporary zip into the real target name.
 				FileHelper.UnzipFile(unpackName, definition.FileName, targetFileName, out diskSpaceEnough, out errorMessage);
