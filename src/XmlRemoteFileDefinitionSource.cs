@@ -21,7 +21,7 @@ public class XmlRemoteFileDefinitionSource: RemoteFileDefinitionSource {
 	
 	// -- RECOGNISION --
 	private int bundledVersion;
-	private BundledVersionRecognision bundled;
+	private BundledVersionRecognision bundledVersionRecognision;
 	
 	/// <summary>
 	/// Bundled versions come from a second XML keyed by file name; files missing from it keep their
@@ -33,7 +33,7 @@ public class XmlRemoteFileDefinitionSource: RemoteFileDefinitionSource {
 		
 		// Placeholder only; in ReadFromSeparateXml mode this field is never read.
 		bundledVersion = -2;
-		bundled = BundledVersionRecognision.ReadFromSeparateXml;
+		bundledVersionRecognision = BundledVersionRecognision.ReadFromSeparateXml;
 	}
 		
 	public XmlRemoteFileDefinitionSource(string definitionSource, int bundledVersion) {
@@ -41,7 +41,7 @@ public class XmlRemoteFileDefinitionSource: RemoteFileDefinitionSource {
 		this.bundledSource = null;
 		
 		this.bundledVersion = bundledVersion;
-		bundled = BundledVersionRecognision.ConstantValue;
+		bundledVersionRecognision = BundledVersionRecognision.ConstantValue;
 	}
 	
 	/// <summary>
@@ -52,20 +52,20 @@ public class XmlRemoteFileDefinitionSource: RemoteFileDefinitionSource {
 		this.definitionSource = definitionSource;
 		this.bundledSource = null;
 		
-		bundled = BundledVersionRecognision.SameAsRemoteVersion;
+		bundledVersionRecognision = BundledVersionRecognision.SameAsRemoteVersion;
 	}
 	
 	public override List<RemoteFileDefinition> GetRemoteDefinitions() {
 		
-		string defSource = FileHelper.ReadAllText(definitionSource);
-		string bundledSource = (this.bundledSource != null) ? FileHelper.ReadAllText(this.bundledSource) : null;
+		string definitionXml = FileHelper.ReadAllText(definitionSource);
+		string bundledXml = (this.bundledSource != null) ? FileHelper.ReadAllText(this.bundledSource) : null;
 	
-		List<RemoteFileDefinition> definitions = RemoteFileXmlHelper.ParseFileDefinitionsFromXml(defSource);
+		List<RemoteFileDefinition> definitions = RemoteFileXmlHelper.ParseFileDefinitionsFromXml(definitionXml);
 		// Without a bundled source an empty map is used, so the lookup loop below simply matches
 		// nothing.
-		Dictionary<string, int> bundledVersions = (this.bundledSource != null) ? RemoteFileXmlHelper.ParseBundledXml(bundledSource) : new Dictionary<string, int>();
+		Dictionary<string, int> bundledVersions = (this.bundledSource != null) ? RemoteFileXmlHelper.ParseBundledXml(bundledXml) : new Dictionary<string, int>();
 		
-		if(bundled == BundledVersionRecognision.ReadFromSeparateXml) {
+		if(bundledVersionRecognision == BundledVersionRecognision.ReadFromSeparateXml) {
 		
 			for(int i = 0; i < definitions.Count; ++i) {
 				// Names are matched exactly against the bundled map keys.
@@ -74,14 +74,14 @@ public class XmlRemoteFileDefinitionSource: RemoteFileDefinitionSource {
 				}
 			}
 			
-		} else if(bundled == BundledVersionRecognision.ConstantValue) { 
+		} else if(bundledVersionRecognision == BundledVersionRecognision.ConstantValue) { 
 		
 			// read all from the same value
 			for(int i = 0; i < definitions.Count; ++i) {
 				definitions[i].BundledVersion = this.bundledVersion;
 			}
 			
-		} else if(bundled == BundledVersionRecognision.SameAsRemoteVersion) {
+		} else if(bundledVersionRecognision == BundledVersionRecognision.SameAsRemoteVersion) {
 		
 			for(int i = 0; i < definitions.Count; ++i) {
 				// Copies per file, so each definition ends up UpToDate unless DownloadedVersion
