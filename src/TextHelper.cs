@@ -127,39 +127,39 @@ public static class TextHelper
 	/// </summary>
 	public static int maxLetters<T>(T textObject, TextGetter<T> getter, TextSetter<T> setter, string text, float max, bool front) where T : Component
 	{
-		int num = 0;
+		int letterCount = 0;
 		setter(textObject, string.Empty);
 		
-		while (textObject.GetComponent<Renderer>().bounds.size.x < max && num < text.Length)
+		while (textObject.GetComponent<Renderer>().bounds.size.x < max && letterCount < text.Length)
 		{
 			if (front)
 			{
 				// A single char never equals a two-char Environment.NewLine, so this branch only
 				// catches newlines where NewLine is one char.
-				if (!text[num].ToString().Equals(Environment.NewLine))
+				if (!text[letterCount].ToString().Equals(Environment.NewLine))
 				{
-					setter(textObject, getter(textObject) + text[num]);
+					setter(textObject, getter(textObject) + text[letterCount]);
 				}
 				else
 				{
 					setter(textObject, getter(textObject) + ' ');
 				}
 			}
-			else if (!text[text.Length - 1 - num].ToString().Equals(Environment.NewLine))
+			else if (!text[text.Length - 1 - letterCount].ToString().Equals(Environment.NewLine))
 			{
-				setter(textObject, getter(textObject) + text[text.Length - 1 - num]);
+				setter(textObject, getter(textObject) + text[text.Length - 1 - letterCount]);
 			}
 			else
 			{
 				setter(textObject, getter(textObject) + ' ');
 			}
-			num++;
+			letterCount++;
 		}
 		// The loop stops after adding the char that crossed the width, so one is taken back.
-		// Example: "abcd" overflows at 'c' with num = 3, and 2 is returned.
-		if (num > 0) num--;
+		// Example: "abcd" overflows at 'c' with letterCount = 3, and 2 is returned.
+		if (letterCount > 0) letterCount--;
 		setter(textObject, getter(textObject));
-		return num;
+		return letterCount;
 	}
 	
 	/// <summary>
@@ -360,34 +360,34 @@ public static class TextHelper
 		t = t.Replace("\n", string.Empty);
 				
 		setter(textObject, text);
-		int num = 0;
+		int lines = 0;
 		if (textObject.GetComponent<Renderer>().bounds.size.x < maxLineLength)
 		{
 			return text;
 		}
 		while (textObject.GetComponent<Renderer>().bounds.size.x > maxLineLength)
 		{
-			num++;
-			if (num < maxTextLines || maxTextLines == 0)
+			lines++;
+			if (lines < maxTextLines || maxTextLines == 0)
 			{
-				int num2 = maxLetters<T>(textObject, getter, setter, t, maxLineLength, true);
-				string text2 = t.Substring(0, num2);
-				int num3 = 0;
+				int lineLength = maxLetters<T>(textObject, getter, setter, t, maxLineLength, true);
+				string line = t.Substring(0, lineLength);
+				int charsAfterSpace = 0;
 				// Searches back from the last fitting char for a space, stopping at the first
 				// char.
-				while (text2[text2.Length - 1 - num3] != ' ' && num3 < num2 - 1)
+				while (line[line.Length - 1 - charsAfterSpace] != ' ' && charsAfterSpace < lineLength - 1)
 				{
-					num3++;
+					charsAfterSpace++;
 				}
 				// Breaks at the space only if it lies within the last wordWrapLimit fraction of
 				// the line; otherwise the word is cut at the width limit.
-				if (num3 < text2.Length * wordWrapLimit)
+				if (charsAfterSpace < line.Length * wordWrapLimit)
 				{
-					num2 = text2.Length - num3;
-					text2 = t.Substring(0, num2);
+					lineLength = line.Length - charsAfterSpace;
+					line = t.Substring(0, lineLength);
 				}
-				result = result + text2 + "\n";
-				t = t.Substring(num2, t.Length - num2);
+				result = result + line + "\n";
+				t = t.Substring(lineLength, t.Length - lineLength);
 				setter(textObject, t);
 			}
 			else
@@ -404,7 +404,7 @@ public static class TextHelper
 		StringBuilder result = new StringBuilder();
 		string t = text;
 		// test how many letters fit in targetTextmesh's width
-		int maximalNumberOfWordsOnSingleLine = TextHelper.maxLetters<T>(textObject, getter, setter, t, maxLineLength, true);
+		int maxLettersOnLine = TextHelper.maxLetters<T>(textObject, getter, setter, t, maxLineLength, true);
 		if (textObject.GetComponent<Renderer>().bounds.size.x < maxLineLength)
 		{
 			return t;
@@ -424,9 +424,9 @@ public static class TextHelper
 			if (thisLine > pos) {
 				do {
 					int len = thisLine - pos;
-					if (len > maximalNumberOfWordsOnSingleLine) {
+					if (len > maxLettersOnLine) {
 						// Before attempting to break a line, always assume we are within a word!
-						len = BreakLine(text, pos, maximalNumberOfWordsOnSingleLine);
+						len = BreakLine(text, pos, maxLettersOnLine);
 					}
 					result.Append(text, pos, len);
 					result.Append(Environment.NewLine);
