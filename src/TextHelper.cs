@@ -402,12 +402,11 @@ public static class TextHelper
 	private static string lineWrap<T>(T textObject, TextGetter<T> getter, TextSetter<T> setter, string text, float maxLineLength, int maxTextLines, float wordWrapLimit) where T : Component
 	{
 		StringBuilder result = new StringBuilder();
-		string t = text;
 		// test how many letters fit in targetTextmesh's width
-		int maxLettersOnLine = TextHelper.maxLetters<T>(textObject, getter, setter, t, maxLineLength, true);
+		int maxLettersOnLine = TextHelper.maxLetters<T>(textObject, getter, setter, text, maxLineLength, true);
 		if (textObject.GetComponent<Renderer>().bounds.size.x < maxLineLength)
 		{
-			return t;
+			return text;
 		}
 
 		int pos, thisLine, nextLine;
