@@ -33,13 +33,13 @@ public static class StringEncoder
 		// next ';' and then takes exactly that many chars, whatever they are.
 		while(position < encoded.Length) 
 		{
-			int encPos = encoded.IndexOf(';', position);
-			int length = Convert.ToInt32(encoded.Substring(position, encPos-position));
-			list.Add(encoded.Substring(encPos + 1, length));
+			int separatorPos = encoded.IndexOf(';', position);
+			int length = Convert.ToInt32(encoded.Substring(position, separatorPos-position));
+			list.Add(encoded.Substring(separatorPos + 1, length));
 			
 			// Skips the ';' plus the payload. Example: at "2;ab0;" position 0 finds ';' at 1,
 			// takes "ab", and moves on to 4.
-			position = encPos + length + 1;
+			position = separatorPos + length + 1;
 		}
 		
 		return list.ToArray();
@@ -47,13 +47,13 @@ public static class StringEncoder
 	
 	public static string EncodeArray<T>(T[] elements, ConvertDelegate<T, string> converter)
 	{	
-		string[] convertedElemnts = new string[elements.Length];
+		string[] convertedElements = new string[elements.Length];
 		for(int i=0; i<elements.Length; i++)
 		{
-			convertedElemnts[i] = converter(elements[i]);			
+			convertedElements[i] = converter(elements[i]);			
 		}
 		
-		return StringEncoder.EncodeStringArray(convertedElemnts);
+		return StringEncoder.EncodeStringArray(convertedElements);
 	}
 	
 	public static string EncodeArray<T>(params T[] elements)
@@ -97,45 +97,45 @@ public static class StringEncoder
 	public static T[] DecodeArray<T>(string encoded, ConvertDelegate<string, T> converter)
 	{
 		string[] stringArray = DecodeStringArray(encoded);		
-		T[] arrray = new T[stringArray.Length];
+		T[] decoded = new T[stringArray.Length];
 		for(int i=0; i<stringArray.Length; i++)
 		{
-			arrray[i] = converter(stringArray[i]); 
+			decoded[i] = converter(stringArray[i]); 
 		}		
-		return arrray;
+		return decoded;
 	}
 	
 	public static byte[] DecodeByteArray(string encoded)
 	{
 		string[] stringArray = DecodeStringArray(encoded);		
-		byte[] arrray = new byte[stringArray.Length];
+		byte[] decoded = new byte[stringArray.Length];
 		for(int i=0; i<stringArray.Length; i++)
 		{
-			arrray[i] = byte.Parse(stringArray[i]); 
+			decoded[i] = byte.Parse(stringArray[i]); 
 		}
-		return arrray;
+		return decoded;
 	}	
 	
 	public static float[] DecodeFloatArray(string encoded)
 	{
 		string[] stringArray = DecodeStringArray(encoded);		
-		float[] arrray = new float[stringArray.Length];
+		float[] decoded = new float[stringArray.Length];
 		for(int i=0; i<stringArray.Length; i++)
 		{
-			arrray[i] = StringEncoder.ParseFloat(stringArray[i]); 
+			decoded[i] = StringEncoder.ParseFloat(stringArray[i]); 
 		}
-		return arrray;
+		return decoded;
 	}
 	
 	public static int[] DecodeIntArray(string encoded)
 	{
 		string[] stringArray = DecodeStringArray(encoded);		
-		int[] arrray = new int[stringArray.Length];
+		int[] decoded = new int[stringArray.Length];
 		for(int i=0; i<stringArray.Length; i++)
 		{
-			arrray[i] = int.Parse(stringArray[i]); 
+			decoded[i] = int.Parse(stringArray[i]); 
 		}
-		return arrray;
+		return decoded;
 	}		
 	
 	/// <summary>
