@@ -252,10 +252,10 @@ public class TelralixDebugSystem : MonoBehaviour
 
 			// Debuggers are unique by GetName, not by instance; the first one with a given name
 			// wins, inspector list before components.
-			var contains = debuggerList.Find((d) => toAdd[j].GetName() == d.GetName());
+			var existing = debuggerList.Find((d) => toAdd[j].GetName() == d.GetName());
 
 			// Unity objects convert to bool, so null from Find reads as false.
-			if(contains)
+			if(existing)
 			{
 				continue;
 			}
