@@ -44,7 +44,7 @@ public class TelralixDebugSenderFTP : TelralixDebugSender
 
 		// The upload only completes once the server response is read; closing it frees the
 		// connection.
-		var response = (FtpWebResponse) request.GetResponse();
+		var response = request.GetResponse();
 
 		response.Close();
 	}
