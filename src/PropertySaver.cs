@@ -107,7 +107,7 @@ public class PropertySaver<T> where T : Component
     {
         // Names outside the list given at construction are ignored.
         if (!properties.Contains(propertyName)) return;
-        values.SetValue(propertyName, (object)value);
+        values.SetValue(propertyName, value);
     }
 
     private static object DefaultGetPropertyValue(T obj, string propertyName)
