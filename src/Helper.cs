@@ -20,7 +20,7 @@ public static class Helper {
 	/// </summary>
 	/// <returns>The DateTime object</returns>
 	/// <param name="unixTimeStamp">Unix time stamp</param>
-    public static DateTime MillisecondsFromWorldStart(long unixTimeStamp) {
+    public static DateTime UnixMillisecondsToDateTime(long unixTimeStamp) {
         // Treats the value as milliseconds since the Unix epoch in UTC, so 1000 gives 1970-01-01
         // 00:00:01 UTC.
         System.DateTime dtDateTime = new DateTime(1970, 1, 1, 0, 0, 0, 0, System.DateTimeKind.Utc);

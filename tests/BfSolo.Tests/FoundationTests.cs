@@ -137,7 +137,7 @@ public class FoundationTests : EngineTest
 	public void HelperDatesAndLists()
 	{
 		Assert.Equal(new DateTime(1970, 1, 2, 0, 0, 0, DateTimeKind.Utc), Helper.UnixTimeStampToDateTime(86400));
-		Assert.Equal(new DateTime(1970, 1, 1, 0, 0, 1, DateTimeKind.Utc), Helper.MillisecondsFromWorldStart(1000));
+		Assert.Equal(new DateTime(1970, 1, 1, 0, 0, 1, DateTimeKind.Utc), Helper.UnixMillisecondsToDateTime(1000));
 		Assert.Equal(86400L, Helper.UnixTimestampFromDateTime(new DateTime(1970, 1, 2)));
 		// A local time is measured as the moment it is, in a zone away from UTC too.
 		string zone = Environment.GetEnvironmentVariable("TZ");
