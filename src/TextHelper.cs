@@ -302,8 +302,7 @@ public static class TextHelper
 	{
 		string withoutN = text.Replace("\n", string.Empty);
 		string WithOneSpaceAtMost = Regex.Replace(withoutN, @"\s+", " ");
-		string result = WithOneSpaceAtMost.Replace(" ", "\n");
-		return result;
+		return WithOneSpaceAtMost.Replace(" ", "\n");
 	}
 	
 	public static string ToRoman(int convertThis)
