@@ -159,8 +159,7 @@ public static class StringEncoder
 	
 	public static System.DateTime DecodeDateTime(string encoded)
 	{
-		long time = long.Parse(encoded);
-		return System.DateTime.FromBinary(time);
+		return System.DateTime.FromBinary(long.Parse(encoded));
 	}
 	
 	public static string EncodeVector3(Vector3 v)
