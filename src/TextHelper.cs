@@ -333,14 +333,14 @@ public static class TextHelper
 	        // input gives an empty string.
 	        if (convertThis >= pair.Value) 
 	        { 
-	            int times = convertThis % pair.Value; 
-	            int subResult = (convertThis - times) / pair.Value; 
+	            int remainder = convertThis % pair.Value; 
+	            int repeats = (convertThis - remainder) / pair.Value; 
 	 
-	            convertThis = times; 
-	            while (subResult > 0) 
+	            convertThis = remainder; 
+	            while (repeats > 0) 
 	            { 
 	                result += pair.Key; 
-	                subResult -= 1; 
+	                repeats -= 1; 
 	            } 
 	        } 
 	    } 
