@@ -59,7 +59,7 @@ public class TelralixProfiler
         }
     }
 
-    public void StopTimer(string name)
+    public void StopTimer(string timerName)
     {
         // trying to find first task with hieracly the same to search closeset name 
         int sameHierarchyID = -1;
@@ -72,14 +72,14 @@ public class TelralixProfiler
 
             // An exact match under the current levels ends the search, so it always wins over any
             // suffix match.
-            if (taskData.FullName == (currentBaseName + name))
+            if (taskData.FullName == (currentBaseName + timerName))
             {
                 sameHierarchyID = taskID;
                 break;
             }
             // A suffix match is only a fallback; if several match, the last one enumerated is
             // kept.
-            if (taskData.FullName.EndsWith(name))
+            if (taskData.FullName.EndsWith(timerName))
             {
                 reducedHierarchyID = taskID;
             }
