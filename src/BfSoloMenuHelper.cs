@@ -46,7 +46,7 @@ public class BfSoloMenuHelper
     
     public static void ProcessSwipeWithButtons(DynamicTable table, Button topArrow, Button bottomArrow, MenuElement element, MenuEvent evt)
     {
-        if (element != null && evt.Type == MenuEventType.Special && evt.SpecialValue == 4)
+        if (element != null && evt.Type == MenuEventType.Special && evt.SpecialValue == ProcedurallyAnimatedButton.BUTTON_HELD)
         {
             float speed = 3f;
             if (element.gameObject.activeSelf)

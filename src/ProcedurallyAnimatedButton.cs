@@ -10,7 +10,7 @@ public class ProcedurallyAnimatedButton : MenuElement
 
 	protected const int BUTTON_PRESSED = 0;
 	protected const int BUTTON_RELEASED = 1;
-	private const int BUTTON_HELD = 4;
+	public const int BUTTON_HELD = 4;
 	private const float PressedScale = 0.9f;
 
 	private bool isPressed;
