@@ -49,10 +49,10 @@ public class BfSoloDialogWindow : BfSoloMenu {
 	{
 		// Special event with value 2 is treated as the button press; other events on the buttons
 		// are ignored.
-		if(element == YesButton && evt.Type == MenuEventType.Special && evt.SpecialValue == 2) {
+		if(element == YesButton && evt.Type == MenuEventType.Special && evt.SpecialValue == ProcedurallyAnimatedButton.BUTTON_CLICK_RELEASED) {
 			Hide(DialogButton.Yes);
 		}
-		if(element == NoButton && evt.Type == MenuEventType.Special && evt.SpecialValue == 2) {
+		if(element == NoButton && evt.Type == MenuEventType.Special && evt.SpecialValue == ProcedurallyAnimatedButton.BUTTON_CLICK_RELEASED) {
 			Hide(DialogButton.No);
 		}
 	}

@@ -111,7 +111,7 @@ public class ContinueMenu : BfSoloMenu
 
 	public override void OnMenuEvent(MenuElement element, MenuEvent evt)
 	{
-		if ((element == ContinueButton || element == ContinueButtonBuy) && evt.Type == MenuEventType.Special && evt.SpecialValue == 2)
+		if ((element == ContinueButton || element == ContinueButtonBuy) && evt.Type == MenuEventType.Special && evt.SpecialValue == ProcedurallyAnimatedButton.BUTTON_CLICK_RELEASED)
 		{
 			counting = false;
 			if (UserInterface.Instance.Continues > 0)
@@ -145,7 +145,7 @@ public class ContinueMenu : BfSoloMenu
 				});
 			}
 		}
-		if (element == PlayVideoButton && evt.Type == MenuEventType.Special && evt.SpecialValue == 2)
+		if (element == PlayVideoButton && evt.Type == MenuEventType.Special && evt.SpecialValue == ProcedurallyAnimatedButton.BUTTON_CLICK_RELEASED)
 		{
 			SwrveManager.ReportEvent(SwrveManager.Events.ContinueVideoWatch);
 			bool isValidCachedAd = !UserInterface.Instance.IsContinuesByVideoAdLimitHit() && FyberAdsPlugin.Instance.IsVideoAdPreloaded() && !session.IsVideoSessionLimitReached();
@@ -173,7 +173,7 @@ public class ContinueMenu : BfSoloMenu
 				   });
 			}
 		}
-		if (element == CloseButton && evt.Type == MenuEventType.Special && evt.SpecialValue == 2)
+		if (element == CloseButton && evt.Type == MenuEventType.Special && evt.SpecialValue == ProcedurallyAnimatedButton.BUTTON_CLICK_RELEASED)
 		{
 			Finish(Result.EndGame);
 		}

@@ -43,7 +43,7 @@ public class DailyRewardMenu : BfSoloMenu
     public override void OnMenuEvent(MenuElement element, MenuEvent evt)
     {
         // Special value 2 is the event this screen treats as the claim press.
-        if (element == ClaimButton && evt.Type == MenuEventType.Special && evt.SpecialValue == 2)
+        if (element == ClaimButton && evt.Type == MenuEventType.Special && evt.SpecialValue == ProcedurallyAnimatedButton.BUTTON_CLICK_RELEASED)
         {
             AchievementManager.Instance.NotifyAction(AchievementManager.ActionType.DailyRewardClaimed, 1);
 

@@ -133,7 +133,7 @@ public class GameMenu : BfSoloMenu
 
     public override void OnMenuEvent(MenuElement element, MenuEvent evt)
     {
-		if( element == TimerFreezerButton && evt.Type == MenuEventType.Special && evt.SpecialValue == 2)
+		if( element == TimerFreezerButton && evt.Type == MenuEventType.Special && evt.SpecialValue == ProcedurallyAnimatedButton.BUTTON_CLICK_RELEASED)
 		{
             AchievementManager.Instance.NotifyAction(AchievementManager.ActionType.AnchorUsed, 1);
 

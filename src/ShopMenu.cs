@@ -53,7 +53,7 @@ public class ShopMenu : BfSoloMenu
 	{
 		BfSoloMenuHelper.ProcessSwipeWithButtons(Table, TopArrow, BottomArrow, element, evt);
 
-		if (evt.Type == MenuEventType.Special && evt.SpecialValue == 2)
+		if (evt.Type == MenuEventType.Special && evt.SpecialValue == ProcedurallyAnimatedButton.BUTTON_CLICK_RELEASED)
 		{
 			if (element == CloseButton)
 			{

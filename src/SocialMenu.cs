@@ -12,15 +12,15 @@ public class SocialMenu : BfSoloMenu
 
 	public override void OnMenuEvent(MenuElement element, MenuEvent evt)
 	{
-		if(element == CloseButton && evt.Type == MenuEventType.Special && evt.SpecialValue == 2)
+		if(element == CloseButton && evt.Type == MenuEventType.Special && evt.SpecialValue == ProcedurallyAnimatedButton.BUTTON_CLICK_RELEASED)
 		{
 			Hide();
 		}
-		if(element == LeaderboardButton && evt.Type == MenuEventType.Special && evt.SpecialValue == 2)
+		if(element == LeaderboardButton && evt.Type == MenuEventType.Special && evt.SpecialValue == ProcedurallyAnimatedButton.BUTTON_CLICK_RELEASED)
 		{
 			Social.ShowLeaderboardUI();
 		}
-		if(element == AchievementsButton && evt.Type == MenuEventType.Special && evt.SpecialValue == 2)
+		if(element == AchievementsButton && evt.Type == MenuEventType.Special && evt.SpecialValue == ProcedurallyAnimatedButton.BUTTON_CLICK_RELEASED)
 		{
 			BfSoloMenuHelper.ShowAchievementUI();
 		}

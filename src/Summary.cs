@@ -138,7 +138,7 @@ public class Summary : BfSoloMenu
 	public override void OnMenuEvent(MenuElement element, MenuEvent evt)
 	{
 		if(element is ProcedurallyAnimatedButton
-			&& evt.Type == MenuEventType.Special && evt.SpecialValue == 2)
+			&& evt.Type == MenuEventType.Special && evt.SpecialValue == ProcedurallyAnimatedButton.BUTTON_CLICK_RELEASED)
 		{
 			if (element == PlayButton)
 			{

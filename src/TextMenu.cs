@@ -57,7 +57,7 @@ public class TextMenu : BfSoloMenu
 	{
 		BfSoloMenuHelper.ProcessSwipeWithButtons(Table, TopArrow, BottomArrow, element, evt);
 
-		if (element == CloseButton && evt.Type == MenuEventType.Special && evt.SpecialValue == 2)
+		if (element == CloseButton && evt.Type == MenuEventType.Special && evt.SpecialValue == ProcedurallyAnimatedButton.BUTTON_CLICK_RELEASED)
 		{
 			BfSoloMenuHelper.MoveToMainMenu();
 		}

@@ -117,7 +117,7 @@ new TutorialPageData() { TitleTextID = 10, DescriptionTextID = 49, GirlID = 4, H
 		{
 			if (evt.Type == MenuEventType.Special)
 			{
-				if (evt.SpecialValue == 2)
+				if (evt.SpecialValue == ProcedurallyAnimatedButton.BUTTON_CLICK_RELEASED)
 				{
 					// The event name carries the page being left, e.g. leaving page 3 adds
 					// ".page03". The "0" is literal, so page 12 would give ".page012".
@@ -135,7 +135,7 @@ new TutorialPageData() { TitleTextID = 10, DescriptionTextID = 49, GirlID = 4, H
 		{
 			if (evt.Type == MenuEventType.Special)
 			{
-				if (evt.SpecialValue == 2)
+				if (evt.SpecialValue == ProcedurallyAnimatedButton.BUTTON_CLICK_RELEASED)
 				{
 					SwrveManager.ReportEvent(SwrveManager.Events.TutorialNext + ".page0" + currentPage);
 
@@ -148,7 +148,7 @@ new TutorialPageData() { TitleTextID = 10, DescriptionTextID = 49, GirlID = 4, H
 		{
 			if (evt.Type == MenuEventType.Special)
 			{
-				if (evt.SpecialValue == 2)
+				if (evt.SpecialValue == ProcedurallyAnimatedButton.BUTTON_CLICK_RELEASED)
 				{
 					// Stores 8 rather than a page index; with seven pages, 8 is past the last one.
 					UserInterface.Instance.LastTutorialPage = 8;
