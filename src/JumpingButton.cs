@@ -6,7 +6,7 @@ public class JumpingButton : ProcedurallyAnimatedButton
     public string Sound;
 
     /// <summary>
-    /// Value 2 is the press event that makes the button jump and play its sound.
+    /// A click (BUTTON_CLICK_RELEASED) makes the button jump and play its sound.
     /// </summary>
     public override void OnSpecialEvent(int value)
     {
